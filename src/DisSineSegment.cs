@@ -1,0 +1,296 @@
+using System;
+using Keysight.Wfe.Common;
+
+namespace Keysight.Wfe.WaveformLibrary
+{
+    /// <summary>
+    /// Represents a DiscreteSine segment in the waveform which is built up of a sequence of such segments
+    /// </summary>
+    public class DisSineSegment : BaseSegment, IDisSineSegment
+    {
+        private double _dblCrestFactor;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DisSineSegment"/> class.
+        /// </summary>
+        /// <param name="dblCycles">The cycles.</param>
+        /// <param name="iDataSamplesCount">The i data samples count.</param>
+        /// <param name="dblAmplitude">The amplitude.</param>
+        /// <param name="dblOffset">The offset.</param>
+        /// <param name="dblPhase">The phase.</param>
+        /// <param name="dblCrestFactor">The CrestFactor.</param>
+        /// <param name="dblMinAmplitude"></param>
+        /// <param name="dblMaxAmplitude"></param>
+        public DisSineSegment(double dblCycles, int iDataSamplesCount, double dblAmplitude, double dblOffset, double dblPhase, double dblCrestFactor, double dblMinAmplitude, double dblMaxAmplitude)
+        {
+            _dblPhase = dblPhase;
+            _dblCycles = dblCycles;
+            _dblAmplitude = dblAmplitude;
+            _dblOffset = dblOffset;
+            _iDataSamplesCount = iDataSamplesCount;
+            _dblMinAmplitude = dblMinAmplitude;
+            _dblMaxAmplitude = dblMaxAmplitude;
+            _dblCrestFactor = dblCrestFactor;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DisSineSegment"/> class.
+        /// </summary>
+        /// <param name="oSegmentStruct">The o segment struct.</param>
+        public DisSineSegment(SegmentStruct oSegmentStruct)
+            : base(oSegmentStruct)
+        {
+            _dblCrestFactor = oSegmentStruct.CrestFactor;
+        }
+
+        /// <summary>
+        /// Serializes the segment info.
+        /// </summary>
+        /// <param name="oSegmentStruct">The segment info.</param>
+        protected override void SerializeSegmentInfo(ref SegmentStruct oSegmentStruct)
+        {
+            oSegmentStruct.WaveformType = (int)enumWaveType.eDisSineSegment;
+            oSegmentStruct.CrestFactor = CrestFactor;
+        }
+
+        /// <summary>
+        /// Generates the data.
+        /// </summary>
+        /// <param name="lData">The l data.</param>
+        public override void GenerateData(SubArray<float> lData)
+        {
+            float[] JunkSegment = new float[_iDataSamplesCount];
+            float amp, rms = 0.0f;
+            double CrestFactor1 = _dblCrestFactor;
+            // 8 * atan(1) equals 2π, one full turn in radians.
+            double w = 8 * Math.Atan(1);
+            double m, n;
+            double phase = _dblPhase;
+            // Cycles per sample; for 1000 samples and 4 cycles this is 0.004.
+            m = _dblCycles / _iDataSamplesCount;
+
+
+            // Phase in degrees becomes a fraction of a cycle; -90 maps to 270/360 = 0.75, 90 to
+            // 0.25.
+            if (_dblPhase >= 0)
+                phase /= 360.0;
+            else
+            {
+                phase = 360.0 + _dblPhase;
+                phase /= 360;
+            }
+
+
+            // Samples per cycle, truncated; 1000 samples over 3 cycles gives 333, so whole cycles
+            // may not fill the buffer.
+            long TotalSamplesInOneCycle = (long)(_iDataSamplesCount / (_dblCycles));
+
+
+            // Sample index in one cycle where the phase shift starts; phase 0.25 with 333 samples
+            // gives 83.
+            long StartLocationFromLeft = (long)(phase * TotalSamplesInOneCycle);
+
+            float[] RampSegment = new float[TotalSamplesInOneCycle];
+            double RampAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+
+
+            // A crest factor of exactly 100 outputs a flat line at the offset and skips all
+            // shaping below.
+            if (_dblCrestFactor == 100)
+            {
+                for (long i = 0; i < _iDataSamplesCount; i++)
+                {
+                    lData[i] = (float)_dblOffset;
+                }
+                JunkSegment = null;
+                RampSegment = null;
+                return;
+            }
+            else
+            {
+                // Maps crest factor linearly onto a ratio starting at 1.414; for 50 this is 1.414
+                // + 0.2925 = 1.7065.
+                CrestFactor1 = ((1.414 + (_dblCrestFactor * 0.00585)));
+
+                // First pass builds a plain clipped sine only to sum its squares; these samples
+                // are overwritten later in lData.
+                for (long i = 0; i < _iDataSamplesCount; i++)
+                {
+                    amp = (float)(m * i);
+                    amp -= (long)amp;
+                    amp = (float)(Math.Sin(amp * w) * RampAmplitude);
+                    if (float.IsNaN(amp))
+                        amp = 0;
+
+                    if (amp > MaxCutOff)
+                        amp = (float)MaxCutOff;
+                    if (amp < MinCutOff)
+                        amp = (float)MinCutOff;
+                    lData[i] = amp;
+                    JunkSegment[i] = (float)(Math.Pow(lData[i], 2));
+                    rms += JunkSegment[i];
+                }
+
+                // Sum of squares over amplitude squared; a full sine gives about half the sample
+                // count, e.g. 500 for 1000 samples.
+                float _dblPhaseAngle = (float)(rms / (Math.Pow(RampAmplitude, 2)));
+
+                // Samples per cycle to replace with the offset so the ratio is reached; negative
+                // results are forced to zero below.
+                long _dblActualOverShoot = (long)(((_dblPhaseAngle * Math.Pow(CrestFactor1, 2)) - _iDataSamplesCount) / (_dblCycles));
+                if (_dblActualOverShoot < 0)
+                    _dblActualOverShoot = 0;
+                // Samples left per cycle for the two sine lobes; if this reaches zero the step
+                // below divides by zero.
+                long fractional_part = TotalSamplesInOneCycle - _dblActualOverShoot;
+                double _dblSine = 1.0 / (fractional_part);
+
+
+                // Each cycle is built as: offset, positive half sine, offset, offset, negative
+                // half sine, offset, each gap being a quarter of the overshoot.
+                for (long i = 0; i < _dblActualOverShoot / 4; i++)
+                {
+                    amp = (float)_dblOffset;
+                    if (i < RampSegment.Length)
+                        RampSegment[i] = amp;
+                }
+
+                // Positive lobe spans half of the remaining samples, advancing one full turn per
+                // fractional_part samples, so it covers half a sine.
+                for (long i = _dblActualOverShoot / 4; i < fractional_part / 2 + _dblActualOverShoot / 4; i++)
+                {
+                    amp =
+                    (float)(_dblSine * (i - _dblActualOverShoot / 4)
+                            );
+                    amp -= (long)amp;
+                    amp =
+                        (float)(Math.Sin(amp * w) * RampAmplitude + _dblOffset);
+                    if (float.IsNaN(amp))
+                        amp = (float)_dblOffset;
+                    if (amp > MaxCutOff)
+                        amp = (float)MaxCutOff;
+                    if (amp < MinCutOff)
+                        amp = (float)MinCutOff;
+                    if (i < RampSegment.Length)
+                        RampSegment[i] = amp;
+                }
+
+                for (long i = fractional_part / 2 + _dblActualOverShoot / 4; i < TotalSamplesInOneCycle / 2; i++)
+                {
+                    amp = (float)_dblOffset;
+                    if (i < RampSegment.Length)
+                        RampSegment[i] = amp;
+
+                }
+                for (long i = TotalSamplesInOneCycle / 2; i < TotalSamplesInOneCycle / 2 + _dblActualOverShoot / 4; i++)
+                {
+                    amp = (float)_dblOffset;
+                    if (i < RampSegment.Length)
+                        RampSegment[i] = amp;
+                }
+
+
+                // Negative lobe mirrors the positive one and is capped at the offset so it never
+                // goes above it.
+                for (long i = TotalSamplesInOneCycle / 2 + _dblActualOverShoot / 4; i < TotalSamplesInOneCycle - _dblActualOverShoot / 4; i++)//Full Sine in End
+                {
+                    amp =
+                        (float)(_dblSine * (i - (TotalSamplesInOneCycle / 2 + _dblActualOverShoot / 4)
+                                ));
+
+                    amp -= (long)amp;
+                    amp =
+                    (float)(-Math.Sin(amp * w) * RampAmplitude + _dblOffset);
+                    if (amp > _dblOffset)
+                        amp = (float)_dblOffset;
+                    if (float.IsNaN(amp))
+                        amp = (float)_dblOffset;
+                    if (amp > MaxCutOff)
+                        amp = (float)MaxCutOff;
+                    if (amp < MinCutOff)
+                        amp = (float)MinCutOff;
+
+                    if (i < RampSegment.Length)
+                        RampSegment[i] = amp;
+                }
+
+                for (long i = TotalSamplesInOneCycle - _dblActualOverShoot / 4; i < TotalSamplesInOneCycle; i++)
+                {
+                    amp = (float)_dblOffset;
+                    if (i < RampSegment.Length)
+                        RampSegment[i] = amp;
+
+                }
+
+
+                // Copies the template cycle into each cycle, rotated left by StartLocationFromLeft
+                // to apply the phase; writes past lData.Length are skipped.
+                for (long j = 0; j < _dblCycles; j++)//Final Output 
+                {
+                    for (long i = 0; i < TotalSamplesInOneCycle; i++)
+                    {
+                        if (i >= StartLocationFromLeft)
+                        {
+                            if (((i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)) < lData.Length) && (i < RampSegment.Length))
+                                lData[i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)] = RampSegment[i];
+                        }
+                        else
+                        {
+                            if (((i + j * TotalSamplesInOneCycle - StartLocationFromLeft) < lData.Length) && (i < RampSegment.Length))
+                                lData[i + j * TotalSamplesInOneCycle - StartLocationFromLeft] = RampSegment[i];
+                        }
+                    }
+                }
+
+                // Samples left after the whole cycles are filled by repeating the start of the
+                // output.
+                if ((TotalSamplesInOneCycle * _dblCycles) < _iDataSamplesCount)
+                {
+
+                    for (long i = 0; i < _iDataSamplesCount - (TotalSamplesInOneCycle * _dblCycles); i++)
+                    {
+                        if (((long)(TotalSamplesInOneCycle * _dblCycles) + i) < lData.Length && i < lData.Length)
+                            lData[(long)(TotalSamplesInOneCycle * _dblCycles) + i] = lData[i];
+                    }
+                }
+            }
+            JunkSegment = null;
+            RampSegment = null;
+
+        }
+
+
+
+        public enumWaveType WaveType
+        {
+            get
+            {
+                return enumWaveType.eDisSineSegment;
+            }
+        }
+
+        public ISegment Clone
+        {
+            get
+            {
+                ISegment oSegment = new DisSineSegment(Cycles, DataSamplesCount, Amplitude, Offset, Phase, CrestFactor, MinCutOff, MaxCutOff);
+                return oSegment;
+            }
+        }
+
+        public double CrestFactor
+        {
+            get
+            {
+                return _dblCrestFactor;
+            }
+            set
+            {
+                // The modification event is raised even when the value did not change.
+                if (_dblCrestFactor != value)
+                    _dblCrestFactor = value;
+                RaiseModificationEvent(this, enumSegmentAttribModified.eCrestFactor);
+            }
+        }
+    }
+}

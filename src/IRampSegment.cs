@@ -1,0 +1,10 @@
+namespace Keysight.Wfe.WaveformLibrary
+{
+    /// <summary>
+    /// Segment with a symmetry setting.
+    /// </summary>
+    public interface IRampSegment : ISegment
+    {
+        double Symmetry { get; set; }
+    }
+}

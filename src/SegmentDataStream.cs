@@ -1,0 +1,212 @@
+using Keysight.Wfe.Common;
+using Keysight.Wfe.WaveformLibrary;
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+
+namespace Keysight.Wfe.WaveformLibrary
+{
+    /// <summary>
+    /// Parks a segment's samples in a temporary file named by a new GUID, so points are held on
+    /// disk rather than in memory and can be read back later. The file is an Int32 point count
+    /// followed by one 4-byte float per point.
+    /// </summary>
+    public class SegmentDataStream
+    {
+        
+        private SubArray<float> _data;
+        private string _FilePath;
+        private FileStream _FileStream;
+
+        public SegmentDataStream(Single[] data)
+        {
+            _data = new SubArray<float>(data, 0, data.Length);
+            Init();
+        }
+
+        public SegmentDataStream(SubArray<Single> data)
+        {
+            _data = data;
+            Init();
+        }
+
+        /// <summary>
+        /// The file must exist before Serialize starts the writer thread, since DumpArbData writes
+        /// straight to _FileStream.
+        /// </summary>
+        private void Init()
+        {
+            string guid = Guid.NewGuid().ToString();
+            _FilePath = WaveformLibraryInstance.TempFilePath+"\\"+guid;
+            _FileStream = File.Create(_FilePath);
+            Serialize();
+        }
+
+        /// <summary>
+        /// The write runs on a background thread so the constructor returns at once. Readers take
+        /// the same lock, so a read that gets the lock first sees an empty or partial file.
+        /// </summary>
+        private void Serialize()
+        {
+            try
+            {
+                Thread t = new Thread(DumpArbData);
+                t.Start();
+                Thread.Sleep(0);
+            }
+            catch
+            {
+            }
+
+        }
+
+        /// <summary>
+        /// Closes and deletes the temporary file; after this any read will fail because _FileStream
+        /// is null.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_FileStream != null)
+            {
+                _FileStream.Close();
+                _FileStream = null;
+            }
+
+            if (File.Exists(_FilePath))
+                File.Delete(_FilePath);
+            
+            _data = null;
+        }
+
+        /// <summary>
+        /// Drops the sample reference once written so the array can be collected while the data
+        /// lives on in the file.
+        /// </summary>
+        private void DumpArbData()
+        {
+            lock (this)
+            {
+                _FileStream.Seek(0, SeekOrigin.Begin);
+                int maxpts = _data.Length;
+                byte[] _byteData = null;
+                _byteData = BitConverter.GetBytes(_data.Length);
+                _FileStream.Write(_byteData, 0, _byteData.Length);
+                _byteData = null;
+                for (int i = 0; i < maxpts; i++)
+                {
+                    _byteData = BitConverter.GetBytes(_data[i]);
+                    _FileStream.Write(_byteData, 0, _byteData.Length);
+                    _byteData = null;
+                }
+                
+                _FileStream.Flush();
+
+                _data = null;
+            }
+        }
+
+        /// <summary>
+        /// Reads in 40000-byte chunks, stopping at the stored count or end of file; if the file is
+        /// shorter the rest of the array stays 0.
+        /// </summary>
+        public float[] ReloadArbData()
+        {
+            lock (this)
+            {
+                _FileStream.Seek(0, SeekOrigin.Begin);
+                float[] fPointArray = null;
+                const int nSize = sizeof(Single);
+                const int bufferSize = nSize * 10000;
+                byte[] _byteData = new byte[bufferSize];
+                int readByte = _FileStream.Read(_byteData, 0, 4);
+                int pointCount = BitConverter.ToInt32(_byteData, 0);
+                fPointArray = new float[pointCount];
+                int Counter = 0;
+                while(_FileStream.Position != _FileStream.Length && Counter < pointCount)
+                {
+                    readByte = _FileStream.Read(_byteData, 0, bufferSize);
+                    
+                    for (int i = 0; i < readByte; i += nSize)
+                    {
+                        fPointArray[Counter] = BitConverter.ToSingle(_byteData, i);
+                        Counter++;
+                        if (Counter >= pointCount)
+                            break;
+                    }
+                }
+                _byteData = null;
+                return fPointArray;
+            }
+        }
+
+        /// <summary>
+        /// Each 4-byte float is widened to a double, so the output stream gets 8 bytes per point.
+        /// </summary>
+        public void loadArbData2MemoryStream(MemoryStream oStream)
+        {
+            lock (this)
+            {
+                _FileStream.Seek(0, SeekOrigin.Begin);
+                const int nSize = sizeof(Single);
+                const int bufferSize = nSize * 10000;
+                byte[] _byteData = new byte[bufferSize];
+                int readByte = _FileStream.Read(_byteData, 0, 4);
+                int pointCount = BitConverter.ToInt32(_byteData, 0);
+                int Counter = 0;
+                while (_FileStream.Position != _FileStream.Length && Counter < pointCount)
+                {
+                    readByte = _FileStream.Read(_byteData, 0, bufferSize);
+
+                    for (int i = 0; i < readByte; i += nSize)
+                    {
+                        double fPoint = BitConverter.ToSingle(_byteData, i);
+                        byte[] fbyte = BitConverter.GetBytes(fPoint);
+                        oStream.Write(fbyte, 0, fbyte.Length);
+                        Counter++;
+                        if (Counter >= pointCount)
+                            break;
+                    }
+                }
+                _byteData = null;
+            }
+        }
+
+        /// <summary>
+        /// A separator follows every point, the last included, and each float is formatted with the
+        /// current culture.
+        /// </summary>
+        public string loadArbData2String(string PointSeperator)
+        {
+            lock (this)
+            {
+                StringBuilder sb = new StringBuilder();
+                _FileStream.Seek(0, SeekOrigin.Begin);
+                const int nSize = sizeof(Single);
+                const int bufferSize = nSize * 10000;
+                byte[] _byteData = new byte[bufferSize];
+                int readByte = _FileStream.Read(_byteData, 0, 4);
+                int pointCount = BitConverter.ToInt32(_byteData, 0);
+                int Counter = 0;
+                while (_FileStream.Position != _FileStream.Length && Counter < pointCount)
+                {
+                    readByte = _FileStream.Read(_byteData, 0, bufferSize);
+
+                    for (int i = 0; i < readByte; i += nSize)
+                    {
+                        float fPoint = (float)BitConverter.ToSingle(_byteData, i);
+                        sb.Append(fPoint.ToString() + PointSeperator);
+                        Counter++;
+                        if (Counter >= pointCount)
+                            break;
+                    }
+                }
+                _byteData = null;
+
+                return sb.ToString();
+            }
+        }
+        
+    }
+}
