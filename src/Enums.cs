@@ -57,11 +57,6 @@ namespace Keysight.Wfe.WaveformLibrary
         eCrestFactor,
     }
 
-    /// <summary>
-    /// Receives the changed segment and which attribute changed.
-    /// </summary>
-    public delegate void SegmentModified(object changeobject ,enumSegmentAttribModified esettings);
-
    //For different waveform segment types
     public enum enumWaveType
     {

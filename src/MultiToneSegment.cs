@@ -90,7 +90,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="oSegmentStruct"></param>
         protected override void SerializeSegmentInfo(ref SegmentStruct oSegmentStruct)
         {
-            oSegmentStruct.WaveformType = (Int16)enumWaveTypeKey.eMultiToneSegmentkey;
+            oSegmentStruct.WaveformType = (Int16)enumWaveType.eMultiToneSegment;
             oSegmentStruct.CenterFrequency = _dblCenterFreq;
             oSegmentStruct.NoofTones = _iNoOfTones;
             oSegmentStruct.ToneSpacing = _dblToneSpacing;

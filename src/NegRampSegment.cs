@@ -7,7 +7,7 @@ namespace Keysight.Wfe.WaveformLibrary
     /// <summary>
     /// This class will generate negative ramp waveform
     /// </summary>
-    public class NegRampSegment : BaseSegment
+    public class NegRampSegment : BaseSegment, ISegment
     {
         #region Public methods
         /// <summary>
@@ -50,7 +50,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             // This writes the same key as the rising ramp and no symmetry, so a saved falling ramp
             // carries the ramp key.
-            oSegmentStruct.WaveformType = (Int16)enumWaveTypeKey.eRampSegmentkey;
+            oSegmentStruct.WaveformType = (Int16)enumWaveType.eRampSegment;
         }
 
         #region ISegment Members

@@ -7,7 +7,7 @@ namespace Keysight.Wfe.WaveformLibrary
     /// <summary>
     /// Generates waveform for Noise segment.
     /// </summary>
-    public class NoiseSegment : BaseSegment
+    public class NoiseSegment : BaseSegment, ISegment
     {
         #region Private const variables
         /// <summary>
@@ -56,7 +56,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="oSegmentStruct"></param>
         protected override void SerializeSegmentInfo(ref SegmentStruct oSegmentStruct)
         {
-            oSegmentStruct.WaveformType = (Int16)enumWaveTypeKey.eNoiseSegmentKey;
+            oSegmentStruct.WaveformType = (Int16)enumWaveType.eNoiseSegment;
         }
         #endregion
 

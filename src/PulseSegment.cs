@@ -82,7 +82,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="oSegmentStruct"></param>
         protected override void SerializeSegmentInfo(ref SegmentStruct oSegmentStruct)
         {
-            oSegmentStruct.WaveformType = (Int16)enumWaveTypeKey.ePulseSegmentKey;
+            oSegmentStruct.WaveformType = (Int16)enumWaveType.ePulseSegment;
             oSegmentStruct.PulseWidth = _dblPulseWidth;
             oSegmentStruct.RiseSamples = _dblRiseSamples;
             oSegmentStruct.FallSamples = _dblFallSamples;

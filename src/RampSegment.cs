@@ -81,7 +81,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="oSegmentStruct"></param>
         protected override void SerializeSegmentInfo(ref SegmentStruct oSegmentStruct)
         {
-            oSegmentStruct.WaveformType = (Int16)enumWaveTypeKey.eRampSegmentkey;
+            oSegmentStruct.WaveformType = (Int16)enumWaveType.eRampSegment;
             oSegmentStruct.Symmetry = _dblSymmetry;
         }
         #endregion

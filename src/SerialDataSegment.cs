@@ -46,7 +46,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="oSegmentStruct"></param>
         protected override void SerializeSegmentInfo(ref SegmentStruct oSegmentStruct)
         {
-            oSegmentStruct.WaveformType = (Int16)enumWaveTypeKey.eSerialDataSegmentkey;
+            oSegmentStruct.WaveformType = (Int16)enumWaveType.eSerialDataSegment;
             oSegmentStruct.UserData = _strUserData;
         }
 

@@ -51,7 +51,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="oSegmentStruct"></param>
         protected override void SerializeSegmentInfo(ref SegmentStruct oSegmentStruct)
         {
-            oSegmentStruct.WaveformType = (Int16)enumWaveTypeKey.eSincSegmentKey;
+            oSegmentStruct.WaveformType = (Int16)enumWaveType.eSincSegment;
             oSegmentStruct.ZeroCrossing = _dblZeroCrossing;
         }
         #region Public Methods

@@ -1,5 +1,4 @@
 using Keysight.Wfe.WaveformLibrary;
-using Keysight.Wfe.DspPrimitives;
 
 namespace Keysight.Wfe.WaveformLibrary
 {

@@ -1,0 +1,44 @@
+using System.Linq;
+using Keysight.Wfe.Common;
+using Keysight.Wfe.WaveformLibrary;
+using Xunit;
+
+namespace WaveformLibrary.Tests
+{
+    public class CanvasTests
+    {
+        [Fact]
+        public void DecimationGivesTwoPointsABucketEarlierExtremeFirstAndTheTail()
+        {
+            // 5003 points in buckets of 5: even buckets rise 0..4, odd buckets fall 4..0, and a
+            // tail of 3 rises 0..2.
+            var oCanvas = new WaveformCanvas(6000, -5, 5);
+            for (int i = 0; i < 5003; i++)
+                oCanvas.AddDataPoint((i / 5) % 2 == 0 ? i % 5 : 4 - i % 5);
+
+            var oRequest = new DecimatedDataRequest { beginIdx = 0, endIdx = 5003 };
+            Assert.True(oCanvas.GetDecimatedData(ref oRequest));
+
+            Assert.Equal(5, oRequest.Bucketsize);
+            Assert.Equal(2002, oRequest.nSamplesReturned);
+            Assert.Equal(new float[] { 0, 4, 4, 0, 0, 4 }, oRequest.Data.Take(6));
+            Assert.Equal(new float[] { 0, 2 }, oRequest.Data.Skip(2000));
+            Assert.Equal(5003m / 2002m, oRequest.DecimationFactor);
+            Assert.Equal(5003, oRequest.nTotalSampleAvailable);
+        }
+
+        [Fact]
+        public void DecimationOfFewPointsReturnsThemUnchanged()
+        {
+            var oCanvas = new WaveformCanvas(100, -5, 5);
+            oCanvas.AddDataPoints(new SineSegment(1, 100, 4, 0, 0, -5, 5));
+
+            var oRequest = new DecimatedDataRequest { beginIdx = 10, endIdx = 60 };
+            oCanvas.GetDecimatedData(ref oRequest);
+
+            Assert.Equal(1, oRequest.Bucketsize);
+            Assert.Equal(oCanvas.GetDataRangeArray(10, 59), oRequest.Data);
+            Assert.Equal(100, oRequest.nTotalSampleAvailable);
+        }
+    }
+}
