@@ -229,7 +229,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 {
                     for (long i = 0; i < TotalSamplesInOneCycle; i++)
                     {
-                        if (i >= StartLocationFromLeft)
+                        if (i < StartLocationFromLeft)
                         {
                             if (((i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)) < lData.Length) && (i < RampSegment.Length))
                                 lData[i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)] = RampSegment[i];

@@ -83,22 +83,26 @@ namespace Keysight.Wfe.WaveformLibrary
                 // Adds and divides by log of samples per cycle so the first sample maps to 0 and
                 // the cycle end to 1; with 100 samples per cycle, 0.01 gives (-2 + 2) / 2 = 0.
                 amp = (float)((amp + Math.Log10(_iDataSamplesCount / _dblCycles)) / Math.Log10(_iDataSamplesCount / _dblCycles));
-                // Values below 0, from phase wrapping, are held at 0.
-                if (amp < 0)
+                // Values below 0, from phase wrapping, are held at 0; an infinite log, at a whole
+                // cycle, is handled below.
+                if (amp < 0 && !float.IsInfinity(amp))
                     amp = 0;
 
                 amp = (float)(amp * factor + _dblOffset);
                 if (float.IsNaN(amp))
                     amp = 0;
                 // An infinite sample takes the previous sample's value, or 0 for the first sample.
-                if (amp.ToString() == "Infinity" || amp.ToString() == "-Infinity")
+                if (float.IsInfinity(amp))
                 {
                     if (smple == 0)
                         amp = 0;
                     else
                         amp = (float)lData[smple - 1];
                 }
-                // No cutoff clipping is applied in this segment type.
+                if (amp > MaxCutOff)
+                    amp = (float)MaxCutOff;
+                if (amp < MinCutOff)
+                    amp = (float)MinCutOff;
                 lData[smple] = amp;
             }
         }

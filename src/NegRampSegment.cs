@@ -76,17 +76,14 @@ namespace Keysight.Wfe.WaveformLibrary
                 samples = dblXIncr * iLoop + dblPhase;
                 // Only the fractional part is kept, so the ramp restarts at every whole cycle.
                 samples = samples - (Int64)samples;
-                // This maps the 0..1 ramp onto -1..1 before amplitude and offset are applied.
-                samples = (samples * 2 - 1) * dblAmplitude + _dblOffset;
+                // This maps the 0..1 ramp onto 1..-1 before amplitude and offset are applied.
+                samples = (1 - samples * 2) * dblAmplitude + _dblOffset;
                 samples = double.IsNaN(samples) ? 0 : samples;
                 if (samples > base.MaxCutOff)
                     samples = (float)MaxCutOff;
                 if (samples < base.MinCutOff)
                     samples = (float)MinCutOff;
-                // The clipped value is negated to make the ramp fall and is then scaled by
-                // Int32.MaxValue, unlike the other segments, which store the clipped value
-                // directly.
-                lData[iLoop] = (float)(Int64)(-samples * Int32.MaxValue);
+                lData[iLoop] = (float)samples;
             }
         }
 

@@ -161,15 +161,18 @@ namespace Keysight.Wfe.WaveformLibrary
                 if ((dream2End >= 0) && (dream1Width >= 0))
                 {
                     #region Preperation of pulse sample coefficient array for one cycle
-                    // Only a ramp rise fills the rise samples. Any other transition type leaves
-                    // those table entries at 0.
+                    // A ramp or sine rise fills the rise samples; a sine edge follows half a cosine
+                    // over the same samples. Any other value leaves those table entries at 0.
                     if ((RiseSamples != 0))
                     {
-                        if (_eRiseTransitionType == enumTransitionType.eRamp)
+                        if (_eRiseTransitionType == enumTransitionType.eRamp || _eRiseTransitionType == enumTransitionType.eSine)
                         {
                             for (Int64 iLoop = 0; iLoop < RiseSamples; iLoop++)
                             {
-                                samples = (float)(RiseSlope * 2.0 * (double)(iLoop));
+                                if (_eRiseTransitionType == enumTransitionType.eSine)
+                                    samples = (float)((1 - Math.Cos(Math.PI * iLoop / RiseSamples)) / 2);
+                                else
+                                    samples = (float)(RiseSlope * 2.0 * (double)(iLoop));
                                 samples = (float)(samples * dblAmplitude + _dblOffset);
                                 samples = float.IsNaN(samples) ? (float)0 : samples;
                                 if (samples > base.MaxCutOff)
@@ -201,11 +204,14 @@ namespace Keysight.Wfe.WaveformLibrary
                     samples = 0;
                     if ((FallSamples != 0))
                     {
-                        if (_eFallTransitionType == enumTransitionType.eRamp)
+                        if (_eFallTransitionType == enumTransitionType.eRamp || _eFallTransitionType == enumTransitionType.eSine)
                         {
                             for (Int64 iLoop = dream1Width + RiseSamples; iLoop < NumberOfSamplesPerCycle - dream2End; iLoop++)
                             {
-                                samples = (float)((-2.0 * FallSlope * 1.0) * (double)(iLoop - (dream1Width + RiseSamples)) + 1.0);
+                                if (_eFallTransitionType == enumTransitionType.eSine)
+                                    samples = (float)((1 + Math.Cos(Math.PI * (iLoop - (dream1Width + RiseSamples)) / FallSamples)) / 2);
+                                else
+                                    samples = (float)((-2.0 * FallSlope * 1.0) * (double)(iLoop - (dream1Width + RiseSamples)) + 1.0);
                                 samples = (float)(samples * dblAmplitude + _dblOffset);
                                 samples = float.IsNaN(samples) ? (float)0 : samples;
                                 if (samples > base.MaxCutOff)

@@ -27,9 +27,7 @@ namespace Keysight.Wfe.WaveformLibrary
         ////////////////////////////////////////////
         public StairStepSegment(double dblCycles, int iDataSamplesCount, double dblAmplitude, double dblOffset, double dblPhase, int iStepCount, double dblMinAmplitude, double dblMaxAmplitude)
         {
-            // The phase argument is ignored, so a stair step built this way always starts at zero
-            // phase.
-            _dblPhase = 0;
+            _dblPhase = dblPhase;
             _dblCycles = dblCycles;
             _dblAmplitude = dblAmplitude;
             _dblOffset = dblOffset;
@@ -151,7 +149,6 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get
             {
-                // Phase is passed but is ignored by the constructor.
                 ISegment oSegment = new StairStepSegment(Cycles, DataSamplesCount, Amplitude, Offset, Phase, StepCount, MinCutOff, MaxCutOff);
 
                 return oSegment;

@@ -41,5 +41,18 @@ namespace WaveformLibrary.Tests
             Assert.IsType<ARBSegment>(oRestored);
             Assert.Equal(oCanvas.GetDataRangeArray(10, 19), oRestored.GenerateData());
         }
+        [Fact]
+        public void NegRampComesBackAsARampThatFallsTheSameWay()
+        {
+            var oSegment = new NegRampSegment(1, 10, 4, 1, 0, -5, 5);
+
+            ISegment oRestored = BaseSegment.CreateSegment(oSegment.ToSegmentStruct());
+
+            Assert.IsType<RampSegment>(oRestored);
+            float[] lData = oSegment.GenerateData();
+            float[] lRestored = oRestored.GenerateData();
+            for (int i = 0; i < lData.Length; i++)
+                Assert.Equal(lData[i], lRestored[i], 5);
+        }
     }
 }

@@ -42,7 +42,7 @@ namespace WaveformLibrary.Tests
                 new ExpFallSegment(2, 200, 4, 0.5, 30, -5, -5, 5),
                 new LogSegment(2, 200, 4, 0.5, 30, -5, 5),
                 new DampedSegment(2, 200, 4, 0.5, 30, 6, 5, -5, 5),
-                new DisSineSegment(2, 200, 4, 0.5, 0, 50, -5, 5),
+                new DisSineSegment(2, 200, 4, 0.5, 30, 50, -5, 5),
                 new SincSegment(2, 200, 4, 0.5, 30, 3, -5, 5),
                 new SweepSegment(1, 200, 4, 0.5, 30, 1000, 20000, enumChirpType.eLinear, -5, 5, 1e6),
                 new SurgeSegment(2, 200, 4, 0.5, 30, -5, -5, 25, -5, 5),
