@@ -164,10 +164,12 @@ namespace Keysight.Wfe.WaveformLibrary
         /// </summary>
         public ISegment Clone
         {
-            // The clone holds only the index range and limits and no cached samples, so a segment
-            // built from an array clones with a range of -1 to -1 and a sample count of 1.
+            // A segment built from an array clones with a copy of its samples; a canvas-bound one
+            // with its index range and limits.
             get
             {
+                if (_dDataPoints != null)
+                    return new ARBSegment((float[])_dDataPoints.Clone(), _dblMinAmplitude, _dblMaxAmplitude);
                 ARBSegment oSegment = new ARBSegment(StartIndex, EndIndex, _dblMinAmplitude, _dblMaxAmplitude);
                 return oSegment;
             }

@@ -286,10 +286,11 @@ namespace Keysight.Wfe.WaveformLibrary
             }
             set
             {
-                // The modification event is raised even when the value did not change.
                 if (_dblCrestFactor != value)
+                {
                     _dblCrestFactor = value;
-                RaiseModificationEvent(this, enumSegmentAttribModified.eCrestFactor);
+                    RaiseModificationEvent(this, enumSegmentAttribModified.eCrestFactor);
+                }
             }
         }
     }

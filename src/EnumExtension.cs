@@ -113,10 +113,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 High = Offset;
                 Low = Offset;
             }
-            // This is a separate if, not else-if, so for DC the high and low set above are
-            // overwritten by the symmetric branch that follows, which gives High = Low = Offset
-            // again because DC amplitude is zero.
-            if (eType == enumWaveType.eARBSegment)
+            else if (eType == enumWaveType.eARBSegment)
             {
                 High = Amplitude + Offset;
                 Low = Amplitude - Offset;

@@ -19,6 +19,7 @@ namespace Keysight.Wfe.WaveformLibrary
         private SubArray<float> _data;
         private string _FilePath;
         private FileStream _FileStream;
+        private Thread _WriterThread;
 
         public SegmentDataStream(Single[] data)
         {
@@ -39,21 +40,21 @@ namespace Keysight.Wfe.WaveformLibrary
         private void Init()
         {
             string guid = Guid.NewGuid().ToString();
-            _FilePath = WaveformLibraryInstance.TempFilePath+"\\"+guid;
+            _FilePath = Path.Join(WaveformLibraryInstance.TempFilePath, guid);
             _FileStream = File.Create(_FilePath);
             Serialize();
         }
 
         /// <summary>
-        /// The write runs on a background thread so the constructor returns at once. Readers take
-        /// the same lock, so a read that gets the lock first sees an empty or partial file.
+        /// The write runs on a background thread so the constructor returns at once. Readers and
+        /// Dispose wait for that thread to finish first.
         /// </summary>
         private void Serialize()
         {
             try
             {
-                Thread t = new Thread(DumpArbData);
-                t.Start();
+                _WriterThread = new Thread(DumpArbData);
+                _WriterThread.Start();
                 Thread.Sleep(0);
             }
             catch
@@ -68,6 +69,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// </summary>
         public void Dispose()
         {
+            _WriterThread.Join();
             if (_FileStream != null)
             {
                 _FileStream.Close();
@@ -113,6 +115,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// </summary>
         public float[] ReloadArbData()
         {
+            _WriterThread.Join();
             lock (this)
             {
                 _FileStream.Seek(0, SeekOrigin.Begin);
@@ -146,6 +149,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// </summary>
         public void loadArbData2MemoryStream(MemoryStream oStream)
         {
+            _WriterThread.Join();
             lock (this)
             {
                 _FileStream.Seek(0, SeekOrigin.Begin);
@@ -179,6 +183,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// </summary>
         public string loadArbData2String(string PointSeperator)
         {
+            _WriterThread.Join();
             lock (this)
             {
                 StringBuilder sb = new StringBuilder();

@@ -486,7 +486,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 return;
             lock (this)
             {
-                for (Int32 i = nStartIndex; ((i < nLastIndex) && (i < _nActualSample)); i++)
+                for (Int32 i = nStartIndex; ((i <= nLastIndex) && (i < _nActualSample)); i++)
                 {
                     Single sData = _data[i];
                     if (sData < dMinLimit)
@@ -503,7 +503,7 @@ namespace Keysight.Wfe.WaveformLibrary
         }
 
         /// <summary>
-        /// The first sample is read before any bounds check, and the range excludes nLastIndex.
+        /// The first sample is read before any bounds check, and the range includes nLastIndex.
         /// </summary>
         public double GetAmplitudeRange(Int32 nStartIndex, Int32 nLastIndex)
         {
@@ -514,7 +514,7 @@ namespace Keysight.Wfe.WaveformLibrary
 
                 // The else-if is safe here: since both start at the first value, a new minimum can
                 // never also be a new maximum.
-                for (Int32 i = (int)(nStartIndex) + 1; ((i < nLastIndex) && (i < _nActualSample)); i++)
+                for (Int32 i = (int)(nStartIndex) + 1; ((i <= nLastIndex) && (i < _nActualSample)); i++)
                 {
                     Single data = _data[i];
                     if (data< dMin)

@@ -40,5 +40,38 @@ namespace WaveformLibrary.Tests
             Assert.Equal(oCanvas.GetDataRangeArray(10, 59), oRequest.Data);
             Assert.Equal(100, oRequest.nTotalSampleAvailable);
         }
+        [Fact]
+        public void CanvasAndSegmentMeasureAndLimitOverTheWholeInclusiveRange()
+        {
+            // Samples 0..4 at 2, 5..9 at -2, 10..14 at 3.
+            var oCanvas = new WaveformCanvas(20, -5, 5);
+            var oSquare = new SquareSegment(1, 10, 4, 0, 0, 50, -5, 5) { StartIndex = 0, EndIndex = 9, Canvas = oCanvas };
+            oCanvas.AddDataPoints(oSquare);
+            oCanvas.AddDataPoints(new DCSegment(5, 3));
+            float fMin = 0, fMax = 0;
+            oCanvas.GetMinMaxValue(ref fMin, ref fMax);
+            Assert.Equal((-2f, 3f), (fMin, fMax));
+
+            oSquare.MinCutOff = -1;
+            oSquare.MaxCutOff = 1;
+            oSquare.ValidateMinMaxLimits();
+            Assert.Equal(new float[] { 1, -1, 3 }, new[] { 0, 9, 10 }.Select(oCanvas.GetDataPointAt));
+
+            var oJoin = new ARBSegment(9, 10, -5, 5) { Canvas = oCanvas };
+            oJoin.UpdateAmplitude();
+            Assert.Equal(4, oJoin.Amplitude);
+
+            // The larger overshoot, 3 over a limit of 1.5, halves every sample.
+            oCanvas.ScaleData(1.5f);
+            oCanvas.GetMinMaxValue(ref fMin, ref fMax);
+            Assert.Equal((-0.5f, 1.5f), (fMin, fMax));
+
+            // Without a canvas, the samples given with SetData are clamped in place.
+            float[] lData = { -3, 0, 3 };
+            var oSine = new SineSegment(1, 3, 4, 0, 0, -1, 1);
+            oSine.SetData(lData);
+            oSine.ValidateMinMaxLimits();
+            Assert.Equal(new float[] { -1, 0, 1 }, lData);
+        }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.IO;
 using Keysight.Wfe.WaveformLibrary;
 using Xunit;
 
@@ -53,6 +56,66 @@ namespace WaveformLibrary.Tests
             float[] lRestored = oRestored.GenerateData();
             for (int i = 0; i < lData.Length; i++)
                 Assert.Equal(lData[i], lRestored[i], 5);
+        }
+        [Fact]
+        public void CloneGivesTheSameTypeAndSamples()
+        {
+            var oCanvas = new WaveformCanvas(100, -5, 5);
+            oCanvas.AddDataPoints(new SineSegment(1, 40, 4, 0, 0, -5, 5));
+            var oBound = new ARBSegment(10, 19, -5, 5) { Canvas = oCanvas };
+            var lSegments = Segments.EveryGeneratedType();
+            lSegments.Add(new NegRampSegment(2, 200, 4, 0.5, 30, -5, 5));
+            lSegments.Add(new ARBSegment(new float[] { 1, 2, 3 }));
+
+            foreach (ISegment oSegment in lSegments)
+            {
+                ISegment oClone = oSegment.Clone;
+
+                Assert.Equal(oSegment.GetType(), oClone.GetType());
+                Assert.Equal((oSegment.DataSamplesCount, oSegment.Amplitude, oSegment.Offset, oSegment.MinCutOff, oSegment.MaxCutOff),
+                    (oClone.DataSamplesCount, oClone.Amplitude, oClone.Offset, oClone.MinCutOff, oClone.MaxCutOff));
+                if (oSegment.WaveType != enumWaveType.eNoiseSegment)
+                    Assert.Equal(oSegment.GenerateData(), oClone.GenerateData());
+            }
+
+            ISegment oBoundClone = oBound.Clone;
+            Assert.Equal((10, 19), (oBoundClone.StartIndex, oBoundClone.EndIndex));
+        }
+
+        [Fact]
+        public void ParkedSamplesReadBackAtOnceAndDisposeDeletesTheFile()
+        {
+            new WaveformLibraryInstance();
+            string strFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(strFolder);
+            WaveformLibraryInstance.TempFilePath = strFolder;
+            float[] lData = { 1, 2.5f, -3, 4 };
+
+            SegmentDataStream oStream = new ARBSegment((float[])lData.Clone()).GetSegmentDataStream();
+            Assert.Equal(lData, oStream.ReloadArbData());
+            var oMemory = new MemoryStream();
+            oStream.loadArbData2MemoryStream(oMemory);
+            double[] lDoubles = new double[4];
+            Buffer.BlockCopy(oMemory.ToArray(), 0, lDoubles, 0, 32);
+            Assert.Equal(lData.Select(x => (double)x), lDoubles);
+            Assert.Equal(string.Concat(lData.Select(x => x + ";")), oStream.loadArbData2String(";"));
+            Assert.Single(Directory.GetFiles(strFolder));
+            oStream.Dispose();
+            Assert.Empty(Directory.GetFiles(strFolder));
+
+            // Reads and disposes made before the writer thread ran.
+            var oCanvas = new WaveformCanvas(10, -5, 5);
+            oCanvas.AddDataPoints(new SineSegment(1, 10, 4, 0, 0, -5, 5));
+            var oBound = new ARBSegment(2, 5, -5, 5) { Canvas = oCanvas };
+            for (int i = 0; i < 200; i++)
+            {
+                oStream = oBound.GetSegmentDataStream();
+                Assert.Equal(oCanvas.GetDataRangeArray(2, 5), oStream.ReloadArbData());
+                oStream.Dispose();
+                oBound.GetSegmentDataStream().Dispose();
+            }
+            Assert.Empty(Directory.GetFiles(strFolder));
+            Directory.Delete(strFolder);
         }
     }
 }
