@@ -120,5 +120,229 @@ namespace WaveformLibrary.Tests
             }
             Assert.Equal(5, new LogSegment(1, 100, 12, 0, 0, -5, 5).GenerateData().Max());
         }
+        [Fact]
+        public void DCWritesItsOffsetIntoTheCanvas()
+        {
+            var oCanvas = new WaveformCanvas(10, -5, 5);
+            oCanvas.AddDataPoint(-1);
+            oCanvas.AddDataPoints(new DCSegment(5, 1.5));
+
+            Assert.Equal(6, oCanvas.TotalDataPoints);
+            Assert.All(oCanvas.GetDataRangeArray(1, 5), x => Assert.Equal(1.5f, x));
+        }
+
+        [Fact]
+        public void SinePeaksAQuarterCycleInAndPhaseShiftsIt()
+        {
+            float[] lData = new SineSegment(2, 200, 4, 0.5, 0, -5, 5).GenerateData();
+            float[] lShifted = new SineSegment(2, 200, 4, 0.5, 90, -5, 5).GenerateData();
+
+            Assert.Equal(0.5, lData[0], 5);
+            Assert.Equal(2.5, lData[25], 5);
+            Assert.Equal(-1.5, lData[175], 5);
+            Assert.Equal(2.5, lShifted[0], 5);
+            Assert.Equal(lShifted, new SineSegment(2, 200, 4, 0.5, -270, -5, 5).GenerateData());
+        }
+
+        [Fact]
+        public void TriangleRisesLinearlyFromOffsetToItsPeakAndFalls()
+        {
+            float[] lData = new TriangleSegment(1, 100, 4, 0.5, 0, -5, 5).GenerateData();
+
+            Assert.Equal(0.5, lData[0], 5);
+            Assert.Equal(1.3, lData[10], 5);
+            Assert.Equal(2.5, lData[25], 5);
+            Assert.Equal(-1.5, lData[75], 5);
+        }
+
+        [Fact]
+        public void RampRisesForItsSymmetryAndFallsForTheRest()
+        {
+            float[] lData = new RampSegment(1, 100, 4, 0.5, 0, 25, -5, 5).GenerateData();
+
+            Assert.Equal(-1.5, lData[0], 5);
+            Assert.Equal(25, Array.IndexOf(lData, lData.Max()));
+            Assert.Equal(2.5, lData[25], 5);
+            Assert.Equal(0.5, lData[62], 1);
+        }
+
+        [Fact]
+        public void SquareIsHighForItsDutyCycle()
+        {
+            float[] lData = new SquareSegment(1, 100, 4, 0.5, 0, 30, -5, 5).GenerateData();
+
+            Assert.All(lData.Take(30), x => Assert.Equal(2.5f, x));
+            Assert.All(lData.Skip(30), x => Assert.Equal(-1.5f, x));
+        }
+
+        [Fact]
+        public void NoiseStaysWithinHalfItsAmplitudeAndItsCutOffs()
+        {
+            float[] lData = new NoiseSegment(1000, 4, 0.5, -1, 5).GenerateData();
+
+            Assert.All(lData, x => Assert.InRange(x, -1, 2.5));
+            Assert.Contains(-1, lData);
+            Assert.True(lData.Max() > 2);
+        }
+
+        [Fact]
+        public void ExpRiseClimbsFromItsOffsetByOneMinusTheExponential()
+        {
+            float[] lData = new ExpRiseSegment(1, 100, 4, 0.5, 0, -5, -5, 5).GenerateData();
+
+            Assert.Equal(0.5, lData[0], 5);
+            Assert.Equal(0.5 + 4 * (1 - Math.Exp(-1)), lData[20], 5);
+            Assert.True(lData.Zip(lData.Skip(1), (a, b) => b > a).All(x => x));
+        }
+
+        [Fact]
+        public void ExpFallDropsFromOffsetPlusAmplitudeByTheExponential()
+        {
+            float[] lData = new ExpFallSegment(1, 100, 4, 0.5, 0, -5, -5, 5).GenerateData();
+
+            Assert.Equal(4.5, lData[0], 5);
+            Assert.Equal(0.5 + 4 * Math.Exp(-1), lData[20], 5);
+            Assert.True(lData.Zip(lData.Skip(1), (a, b) => b < a).All(x => x));
+        }
+
+        [Fact]
+        public void DampedCrossesItsOffsetOnTimeWithDecayingPeaks()
+        {
+            // Two periods a cycle: the offset at 0, 25, 50 and 75, peaks at 12 and 62 that decay.
+            float[] lData = new DampedSegment(1, 100, 4, 0.5, 0, 2, 5, -5, 5).GenerateData();
+
+            foreach (int i in new[] { 0, 25, 50, 75 })
+                Assert.Equal(0.5, lData[i], 4);
+            Assert.Equal(0.5 + 2 * Math.Exp(-0.5) * Math.Sin(4 * Math.PI * 0.1), lData[10], 5);
+            Assert.True(lData[12] - 0.5 > 0.5 - lData[37]);
+            Assert.True(0.5 - lData[37] > lData[62] - 0.5);
+        }
+
+        [Fact]
+        public void SincPeaksMidCycleWithZerosAtItsZeroCrossings()
+        {
+            float[] lData = new SincSegment(1, 120, 4, 0.5, 0, 3, -5, 5).GenerateData();
+
+            Assert.Equal(2.5, lData[60], 5);
+            foreach (int i in new[] { 20, 40, 80, 100 })
+                Assert.Equal(0.5, lData[i], 5);
+        }
+
+        [Fact]
+        public void SweepRisesInFrequencyLinearlyAndExponentially()
+        {
+            // 1 kHz to 11 kHz over 1 ms: 6 cycles when linear, 10 / ln 11 = 4.17 when exponential.
+            float[] lLinear = new SweepSegment(1, 1000, 4, 0.5, 0, 1000, 11000, enumChirpType.eLinear, -5, 5, 1e6).GenerateData();
+            float[] lExponential = new SweepSegment(1, 1000, 4, 0.5, 0, 1000, 11000, enumChirpType.eExponential, -5, 5, 1e6).GenerateData();
+
+            int Crossings(float[] lData, int iFrom, int iTo) =>
+                Enumerable.Range(iFrom + 1, iTo - iFrom - 1).Count(i => (lData[i - 1] < 0.5) != (lData[i] < 0.5));
+
+            Assert.Equal(0.5, lLinear[0], 5);
+            Assert.Equal((3, 8), (Crossings(lLinear, 0, 500), Crossings(lLinear, 500, 1000)));
+            Assert.Equal((1, 7), (Crossings(lExponential, 0, 500), Crossings(lExponential, 500, 1000)));
+        }
+
+        [Fact]
+        public void SurgeRisesToItsSurgeFactorThenDecays()
+        {
+            float[] lData = new SurgeSegment(1, 100, 4, 0.5, 0, -5, -5, 25, -5, 5).GenerateData();
+
+            Assert.Equal(0.5, lData[0], 5);
+            Assert.Equal(25, Array.IndexOf(lData, lData.Max()));
+            Assert.Equal(4.5, lData[25], 5);
+            Assert.Equal(0.5 + 4 * Math.Exp(-5 * 50 / 75.0), lData[75], 5);
+        }
+
+        [Fact]
+        public void HaverSineRisesFromItsOffsetToOffsetPlusAmplitudeMidCycle()
+        {
+            float[] lData = new HaverSineSegment(1, 100, 4, 0.5, 0, -5, 5).GenerateData();
+
+            Assert.Equal(0.5, lData[0], 5);
+            Assert.Equal(2.5, lData[25], 5);
+            Assert.Equal(4.5, lData[50], 5);
+        }
+
+        [Fact]
+        public void GaussianPeaksMidCycleAndHalvesAtItsFullWidth()
+        {
+            float[] lData = new GaussianSegment(1, 100, 4, 0.5, 0, 20, -5, 5).GenerateData();
+
+            Assert.Equal(4.5, lData[50], 5);
+            Assert.Equal(2.5, lData[40], 3);
+            Assert.Equal(2.5, lData[60], 3);
+        }
+
+        [Fact]
+        public void LorentzPeaksMidCycleAndHalvesAtHalfItsWidth()
+        {
+            float[] lData = new LorentzSegment(1, 100, 4, 0.5, 0, 20, -5, 5).GenerateData();
+
+            Assert.Equal(4.5, lData[50], 5);
+            Assert.Equal(2.5, lData[40], 5);
+            Assert.Equal(2.5, lData[60], 5);
+        }
+
+        [Fact]
+        public void HalfSineArchesFromItsOffsetOncePerCycle()
+        {
+            float[] lData = new HalfSineSegment(2, 200, 4, 0.5, 0, -5, 5).GenerateData();
+
+            Assert.Equal(0.5, lData[0], 5);
+            Assert.Equal(4.5, lData[50], 5);
+            Assert.Equal(0.5 + 4 * Math.Sin(Math.PI / 4), lData[25], 5);
+            Assert.Equal(lData[25], lData[175], 5);
+        }
+
+        [Fact]
+        public void TrapezoidDelaysRisesHoldsAndFallsByItsPercents()
+        {
+            float[] lData = new TrapezoidalSegment(1, 100, 4, 0.5, 0, 20, 20, 20, 10, -5, 5).GenerateData();
+
+            Assert.All(lData.Take(10).Concat(lData.Skip(70)), x => Assert.Equal(0.5f, x));
+            Assert.Equal(2.5, lData[20], 5);
+            Assert.All(lData.Skip(30).Take(20), x => Assert.Equal(4.5f, x));
+            Assert.Equal(2.5, lData[60], 5);
+            // Percents over 100 in all fall back to 10 each.
+            Assert.Equal(new TrapezoidalSegment(1, 100, 4, 0.5, 0, 10, 10, 10, 10, -5, 5).GenerateData(),
+                new TrapezoidalSegment(1, 100, 4, 0.5, 0, 60, 20, 20, 10, -5, 5).GenerateData());
+        }
+
+        [Fact]
+        public void SerialDataHoldsEachBitForItsShareOfTheSamples()
+        {
+            float[] lData = new SerialDataSegment(100, 4, 0.5, "1011", -5, 5).GenerateData();
+
+            float[] lLevels = { 2.5f, -1.5f, 2.5f, 2.5f };
+            for (int i = 0; i < 100; i++)
+                Assert.Equal(lLevels[i / 25], lData[i]);
+        }
+
+        [Fact]
+        public void ArbGeneratesFromAnArrayACanvasRangeOrAMerge()
+        {
+            var oFree = new ARBSegment(new float[] { -2, 1, 3 });
+            Assert.Equal(new float[] { -2, 1, 3 }, oFree.GenerateData());
+            Assert.Equal(5, oFree.Amplitude);
+            Assert.Equal(new float[] { -1, 1, 2 }, new ARBSegment(new float[] { -2, 1, 3 }, -1, 2).GenerateData());
+
+            var oCanvas = new WaveformCanvas(40, -5, 5);
+            oCanvas.AddDataPoints(new SineSegment(1, 40, 4, 0, 0, -5, 5));
+            var oFirst = new ARBSegment(10, 19, -5, 5) { Canvas = oCanvas };
+            Assert.Equal(10, oFirst.DataSamplesCount);
+            Assert.Equal(oCanvas.GetDataRangeArray(10, 19), oFirst.GenerateData());
+
+            var oMerge = new ARBSegment(oFirst, new ARBSegment(20, 29, -3, 3)) { Canvas = oCanvas };
+            Assert.Equal((10, 29, 20), (oMerge.StartIndex, oMerge.EndIndex, oMerge.DataSamplesCount));
+            Assert.Equal((-5.0, 5.0), (oMerge.MinCutOff, oMerge.MaxCutOff));
+            Assert.Equal(oCanvas.GetDataRangeArray(10, 29), oMerge.GenerateData());
+        }
+
+        [Fact]
+        public void LineRunsFromTheLowLevelToTheHighLevel()
+        {
+            Assert.Equal(new float[] { 0.5f, 1.5f, 2.5f, 3.5f, 4.5f }, new LineSegment(5, 4, 0.5, -5, 5).GenerateData());
+        }
     }
 }
