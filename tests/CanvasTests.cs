@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Keysight.Wfe.Common;
 using Keysight.Wfe.WaveformLibrary;
@@ -72,6 +73,47 @@ namespace WaveformLibrary.Tests
             oSine.SetData(lData);
             oSine.ValidateMinMaxLimits();
             Assert.Equal(new float[] { -1, 0, 1 }, lData);
+        }
+        [Fact]
+        public void BuildAWaveformPointBySegmentAndRange()
+        {
+            var oCanvas = new WaveformCanvas(30, -5, 5);
+            oCanvas.AddDataPoint(9);
+            oCanvas.AddDataPoints(new DCSegment(3, 1));
+            oCanvas.InsertDataPoint(1, 7);
+            oCanvas.InsertDataPoint(new DCSegment(2, 5) { StartIndex = 2 });
+            oCanvas.InsertDataPoint(new ARBSegment(new float[] { 8, 8 }) { StartIndex = 0 });
+            Assert.Equal(new float[] { 8, 8, 9, 7, 5, 5, 1, 1, 1 }, oCanvas.GetDataRangeArray(0, oCanvas.TotalDataPoints - 1));
+
+            oCanvas.RemoveDataPoint(2, 3);
+            SubArray<float> oView = oCanvas.GetDataRange(2, 3);
+            oView[1] = 6;
+            oCanvas.UpdateDataPoint(5, new float[] { 2, 3 }.SelectMany(BitConverter.GetBytes).ToArray(), 8);
+            Assert.Equal(2, oView.Length);
+            Assert.Equal(new float[] { 8, 8, 5, 6, 1, 2, 3 }, oCanvas.GetDataRangeArray(0, oCanvas.TotalDataPoints - 1));
+
+            oCanvas.Clean();
+            Assert.Equal(0, oCanvas.TotalDataPoints);
+            oCanvas.DisposeCanvas();
+            oCanvas.ReCreateCanvas();
+            Assert.Equal(30, oCanvas.CanvasSize);
+            Assert.Equal(0, oCanvas.GetDataPointAt(0));
+        }
+
+        [Fact]
+        public void CanvasRefusesPointsPastItsCapacity()
+        {
+            var oCanvas = new WaveformCanvas(3, -5, 5);
+            oCanvas.AddDataPoints(new DCSegment(3, 1));
+
+            Assert.Throws<Exception>(() => oCanvas.AddDataPoint(1));
+            Assert.Throws<Exception>(() => oCanvas.AddDataPoints(new DCSegment(1, 1)));
+            Assert.Throws<Exception>(() => oCanvas.AddDataPoints(new ARBSegment(new float[] { 1 })));
+            Assert.Throws<Exception>(() => oCanvas.InsertDataPoint(0, 1));
+            Assert.Throws<Exception>(() => oCanvas.InsertDataPoint(new DCSegment(1, 1) { StartIndex = 0 }));
+            Assert.Throws<Exception>(() => oCanvas.InsertDataPoint(new ARBSegment(new float[] { 1 }) { StartIndex = 0 }));
+            Assert.Throws<Exception>(() => oCanvas.GetDataPointAt(3));
+            Assert.Equal(new float[] { 1, 1, 1 }, oCanvas.GetDataRangeArray(0, 2));
         }
     }
 }

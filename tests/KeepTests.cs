@@ -1,6 +1,8 @@
 using System;
-using System.Linq;
 using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
 using Keysight.Wfe.WaveformLibrary;
 using Xunit;
 
@@ -116,6 +118,49 @@ namespace WaveformLibrary.Tests
             }
             Assert.Empty(Directory.GetFiles(strFolder));
             Directory.Delete(strFolder);
+        }
+        [Fact]
+        public void UnknownTypeRestoresAsNull()
+        {
+            var oStruct = new SineSegment(1, 10, 4, 0, 0, -5, 5).ToSegmentStruct();
+            oStruct.WaveformType = (short)enumWaveType.eNone;
+
+            Assert.Null(BaseSegment.CreateSegment(oStruct));
+        }
+
+        [Fact]
+        public void ExportWritesCachedCanvasOrGeneratedSamples()
+        {
+            float[] ReadBack(ISegment oSegment)
+            {
+                var oMemory = new MemoryStream();
+                oSegment.WriteBINData(new BinaryWriter(oMemory));
+                float[] lData = new float[oMemory.Length / 4];
+                Buffer.BlockCopy(oMemory.ToArray(), 0, lData, 0, (int)oMemory.Length);
+                return lData;
+            }
+            var oCanvas = new WaveformCanvas(40, -5, 5);
+            oCanvas.AddDataPoints(new SineSegment(1, 40, 4, 0, 0, -5, 5));
+            var oCached = new SineSegment(1, 40, 4, 0, 0, -5, 5) { StartIndex = 0, EndIndex = 9, Canvas = oCanvas };
+            oCached.SetData(new float[] { 4, 5 });
+
+            Assert.Equal(new float[] { 4, 5 }, ReadBack(oCached));
+            Assert.Equal(oCanvas.GetDataRangeArray(10, 19), ReadBack(new SineSegment(1, 40, 4, 0, 0, -5, 5) { StartIndex = 10, EndIndex = 19, Canvas = oCanvas }));
+            Assert.Equal(new DCSegment(3, 2).GenerateData(), ReadBack(new DCSegment(3, 2)));
+
+            foreach (ARBSegment oArb in new[] { new ARBSegment(new float[] { 1, -2.5f, 3 }), new ARBSegment(10, 19, -5, 5) { Canvas = oCanvas } })
+            {
+                var oText = new StringWriter();
+                var oWriter = new XmlTextWriter(oText);
+                oWriter.WriteStartElement("Data");
+                oArb.WriteData(oWriter);
+                oWriter.WriteEndElement();
+                oWriter.Flush();
+                byte[] lBytes = Convert.FromBase64String(XElement.Parse(oText.ToString()).Value);
+                float[] lData = new float[lBytes.Length / 4];
+                Buffer.BlockCopy(lBytes, 0, lData, 0, lBytes.Length);
+                Assert.Equal(oArb.GenerateData(), lData);
+            }
         }
     }
 }

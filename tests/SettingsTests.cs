@@ -110,5 +110,17 @@ namespace WaveformLibrary.Tests
                 Assert.Equal(new[] { ((object)oSegment, oSetter.eAttribute) }, lRaised);
             }
         }
+        [Fact]
+        public void ArbScaleBringsTheLargerOvershootToTheLimitKeepingTheShape()
+        {
+            var oSegment = new ARBSegment(new float[] { 8, -12, 4 });
+
+            oSegment.ScaleData(10);
+
+            float[] lData = oSegment.GenerateData();
+            Assert.Equal(-10, lData[1], 5);
+            Assert.Equal(8 / 1.2, lData[0], 5);
+            Assert.Equal(4 / 1.2, lData[2], 5);
+        }
     }
 }
