@@ -44,9 +44,9 @@ namespace Keysight.Wfe.WaveformLibrary
             float fVal = 0;
             double dDiv = 0;
             double dblPhase = _dblPhase;
-            // This is 2 pi, so the sine completes ZeroCrossing over 2 full periods within each
-            // cycle.
-            double pi = (8 * Math.Atan(1));
+            // The sine makes ZeroCrossing half periods, so crosses the offset ZeroCrossing times,
+            // within each cycle.
+            double pi = (4 * Math.Atan(1));
             dDiv = _dblCycles / _iDataSamplesCount;
             if (_dblPhase < 0) dblPhase = 360 + _dblPhase;
             dblPhase /= 360;

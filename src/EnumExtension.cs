@@ -116,7 +116,7 @@ namespace Keysight.Wfe.WaveformLibrary
             else if (eType == enumWaveType.eARBSegment)
             {
                 High = Amplitude + Offset;
-                Low = Amplitude - Offset;
+                Low = Offset;
             }
             else if (eType.IsSymmetric() == true)
             {

@@ -80,6 +80,8 @@ namespace Keysight.Wfe.WaveformLibrary
             _dblTonePhase = oSegmentStruct.TonePhase;
             _enumTonePhaseType = (enumTonePhaseType)oSegmentStruct.TonePhaseType;
             _dblFs = oSegmentStruct.SamplingRate;
+            if (oSegmentStruct.Tnode != null)
+                _lTnode = new List<IToneNode>(oSegmentStruct.Tnode);
         }
 
         #endregion
@@ -97,6 +99,8 @@ namespace Keysight.Wfe.WaveformLibrary
             oSegmentStruct.TonePhase = _dblTonePhase;
             oSegmentStruct.TonePhaseType = (Int16)_enumTonePhaseType;
             oSegmentStruct.SamplingRate = _dblFs;
+            if (_lTnode != null)
+                oSegmentStruct.Tnode = new List<IToneNode>(_lTnode);
         }
         #endregion
         #region Public Properties

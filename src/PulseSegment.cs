@@ -240,16 +240,19 @@ namespace Keysight.Wfe.WaveformLibrary
 
                     #endregion
                     #region Generate arbitrary_waveform with proper phase and pulse sample values
-                    // The one-cycle table is written once per whole cycle, rotated left by the
-                    // phase in samples. Entries before the phase point go to the end of each
-                    // period.
+                    // The one-cycle table is written once per cycle, rotated left by the phase in
+                    // samples. Entries before the phase point go to the end of each period; a
+                    // partial last cycle stops at the end of the data.
                     for (Int64 iPeriodCount = 0; iPeriodCount < _dblCycles; iPeriodCount++)
                     {
                         for (Int64 iLoop = 0; iLoop < NumberOfSamplesPerCycle; iLoop++)
                         {
                             if (iLoop < PhaseSamples)
-                                lData[iLoop + iPeriodCount * NumberOfSamplesPerCycle + (NumberOfSamplesPerCycle - PhaseSamples)] = pulseCoeff[iLoop];
-                            else
+                            {
+                                if (iLoop + iPeriodCount * NumberOfSamplesPerCycle + (NumberOfSamplesPerCycle - PhaseSamples) < lData.Length)
+                                    lData[iLoop + iPeriodCount * NumberOfSamplesPerCycle + (NumberOfSamplesPerCycle - PhaseSamples)] = pulseCoeff[iLoop];
+                            }
+                            else if (iLoop + iPeriodCount * NumberOfSamplesPerCycle - PhaseSamples < lData.Length)
                                 lData[iLoop + iPeriodCount * NumberOfSamplesPerCycle - PhaseSamples] = pulseCoeff[iLoop];
                         }
                     }

@@ -130,8 +130,11 @@ namespace Keysight.Wfe.WaveformLibrary
                     // Samples are placed rotated left by the phase in samples, which shifts the
                     // starting point of each cycle.
                     if (iLoop < PhaseSamples)
-                        lData[iLoop + i * NumberOfSamplesPerCycle + (NumberOfSamplesPerCycle - PhaseSamples)] = samples;
-                    else
+                    {
+                        if (iLoop + i * NumberOfSamplesPerCycle + (NumberOfSamplesPerCycle - PhaseSamples) < lData.Length)
+                            lData[iLoop + i * NumberOfSamplesPerCycle + (NumberOfSamplesPerCycle - PhaseSamples)] = samples;
+                    }
+                    else if (iLoop + i * NumberOfSamplesPerCycle - PhaseSamples < lData.Length)
                         lData[iLoop + i * NumberOfSamplesPerCycle - PhaseSamples] = samples;
                 }
             }

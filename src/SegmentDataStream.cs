@@ -70,16 +70,19 @@ namespace Keysight.Wfe.WaveformLibrary
         public void Dispose()
         {
             _WriterThread.Join();
-            if (_FileStream != null)
+            lock (this)
             {
-                _FileStream.Close();
-                _FileStream = null;
-            }
+                if (_FileStream != null)
+                {
+                    _FileStream.Close();
+                    _FileStream = null;
+                }
 
-            if (File.Exists(_FilePath))
-                File.Delete(_FilePath);
-            
-            _data = null;
+                if (File.Exists(_FilePath))
+                    File.Delete(_FilePath);
+
+                _data = null;
+            }
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Keysight.Wfe.WaveformLibrary
 {
     /// <summary>
@@ -67,6 +69,7 @@ namespace Keysight.Wfe.WaveformLibrary
         public int NoofTones;
         public double TonePhase;
         public short TonePhaseType;
+        public IList<IToneNode> Tnode;
 
         ///////////////////////////////////////////////////////////
         // Pulse Member //

@@ -132,8 +132,11 @@ namespace Keysight.Wfe.WaveformLibrary
                 for (long i = 0; i < dataSamplesCount; i++)
                 {
                     if (i < iSampleCount)
-                        lData[i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount)] = dblBufferSamples[i];
-                    else
+                    {
+                        if (i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount) < lData.Length)
+                            lData[i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount)] = dblBufferSamples[i];
+                    }
+                    else if (i + cycleCount * dataSamplesCount - iSampleCount < lData.Length)
                         lData[i + cycleCount * dataSamplesCount - iSampleCount] = dblBufferSamples[i];
                 }
             }

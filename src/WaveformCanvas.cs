@@ -239,7 +239,8 @@ namespace Keysight.Wfe.WaveformLibrary
             oDecimatedDataRequest.nSamplesReturned = outData.Length;
             oDecimatedDataRequest.Bucketsize = Bucketsize;
             oDecimatedDataRequest.Data = outData;
-            oDecimatedDataRequest.DecimationFactor =  (decimal)nPtCount /  (decimal)outData.Length;
+            if (outData.Length > 0)
+                oDecimatedDataRequest.DecimationFactor =  (decimal)nPtCount /  (decimal)outData.Length;
             oDecimatedDataRequest.nTotalSampleAvailable = _nActualSample;
             data = null;
             return true;

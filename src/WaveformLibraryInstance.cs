@@ -7,8 +7,8 @@ namespace Keysight.Wfe.WaveformLibrary
         #region private memebers
 
         /// <summary>
-        /// Static, so every instance shares one path. Each new instance resets it to the system
-        /// temp path.
+        /// Static, so every instance shares one path. The first instance sets it to the system
+        /// temp path unless a path was set before.
         /// </summary>
         static private string _TempFilePath;
         #endregion
@@ -17,8 +17,9 @@ namespace Keysight.Wfe.WaveformLibrary
 
         public WaveformLibraryInstance()
         {
-            // This overwrites any value set earlier through TempFilePath.
-            _TempFilePath = System.IO.Path.GetTempPath();
+            // A value set earlier through TempFilePath is kept.
+            if (_TempFilePath == null)
+                _TempFilePath = System.IO.Path.GetTempPath();
         }
 
         #endregion

@@ -40,6 +40,11 @@ namespace WaveformLibrary.Tests
             Assert.Equal(1, oRequest.Bucketsize);
             Assert.Equal(oCanvas.GetDataRangeArray(10, 59), oRequest.Data);
             Assert.Equal(100, oRequest.nTotalSampleAvailable);
+
+            // An empty range gives an empty result.
+            oRequest = new DecimatedDataRequest { beginIdx = 10, endIdx = 10 };
+            Assert.True(oCanvas.GetDecimatedData(ref oRequest));
+            Assert.Empty(oRequest.Data);
         }
         [Fact]
         public void CanvasAndSegmentMeasureAndLimitOverTheWholeInclusiveRange()

@@ -120,6 +120,20 @@ namespace WaveformLibrary.Tests
             }
             Assert.Equal(5, new LogSegment(1, 100, 12, 0, 0, -5, 5).GenerateData().Max());
         }
+
+        [Fact]
+        public void APartialLastCycleRepeatsTheStartOfACycle()
+        {
+            // 2.5 cycles of 400 samples, phase 30, all built from a one-cycle table.
+            foreach (ISegment oSegment in Segments.EveryGeneratedType().Where(x => x is RampSegment || x is PulseSegment || x is SurgeSegment || x is TrapezoidalSegment))
+            {
+                oSegment.Cycles = 2.5;
+                oSegment.DataSamplesCount = 1000;
+                float[] lData = oSegment.GenerateData();
+                Assert.Equal(lData.Take(600), lData.Skip(400));
+            }
+        }
+
         [Fact]
         public void DCWritesItsOffsetIntoTheCanvas()
         {
@@ -208,14 +222,15 @@ namespace WaveformLibrary.Tests
         [Fact]
         public void DampedCrossesItsOffsetOnTimeWithDecayingPeaks()
         {
-            // Two periods a cycle: the offset at 0, 25, 50 and 75, peaks at 12 and 62 that decay.
+            // Zero crossing 2 is half a period twice a cycle: the offset at 0 and 50, a lobe up at
+            // 25 and a smaller one down at 75.
             float[] lData = new DampedSegment(1, 100, 4, 0.5, 0, 2, 5, -5, 5).GenerateData();
 
-            foreach (int i in new[] { 0, 25, 50, 75 })
+            foreach (int i in new[] { 0, 50 })
                 Assert.Equal(0.5, lData[i], 4);
-            Assert.Equal(0.5 + 2 * Math.Exp(-0.5) * Math.Sin(4 * Math.PI * 0.1), lData[10], 5);
-            Assert.True(lData[12] - 0.5 > 0.5 - lData[37]);
-            Assert.True(0.5 - lData[37] > lData[62] - 0.5);
+            Assert.Equal(0.5 + 2 * Math.Exp(-0.5) * Math.Sin(2 * Math.PI * 0.1), lData[10], 5);
+            Assert.True(lData[25] - 0.5 > 0.5 - lData[75]);
+            Assert.True(0.5 - lData[75] > 0);
         }
 
         [Fact]

@@ -18,11 +18,6 @@ namespace WaveformLibrary.Tests
                 ISegment oRestored = BaseSegment.CreateSegment(oSegment.ToSegmentStruct());
 
                 Assert.Equal(oSegment.GetType(), oRestored.GetType());
-                if (oSegment is IMultiToneSegment oMultiTone)
-                {
-                    // The tone list is not part of the saved settings: the caller hands it back.
-                    ((IMultiToneSegment)oRestored).Tnode = oMultiTone.Tnode;
-                }
                 if (oSegment.WaveType == enumWaveType.eNoiseSegment)
                 {
                     Assert.Equal((oSegment.DataSamplesCount, oSegment.Amplitude, oSegment.Offset, oSegment.MinCutOff, oSegment.MaxCutOff),
@@ -87,10 +82,10 @@ namespace WaveformLibrary.Tests
         [Fact]
         public void ParkedSamplesReadBackAtOnceAndDisposeDeletesTheFile()
         {
-            new WaveformLibraryInstance();
             string strFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(strFolder);
             WaveformLibraryInstance.TempFilePath = strFolder;
+            new WaveformLibraryInstance();
             float[] lData = { 1, 2.5f, -3, 4 };
 
             SegmentDataStream oStream = new ARBSegment((float[])lData.Clone()).GetSegmentDataStream();

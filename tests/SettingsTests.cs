@@ -26,6 +26,8 @@ namespace WaveformLibrary.Tests
             Assert.Equal((3.0, -1.0), (dblA, dblB));
             eOther.GetHighLow(out dblA, out dblB, 4, 1);
             Assert.Equal((5.0, 1.0), (dblA, dblB));
+            enumWaveType.eARBSegment.GetHighLow(out dblA, out dblB, 4, 1);
+            Assert.Equal((5.0, 1.0), (dblA, dblB));
             new DCSegment(5, 2).GetHighLow(out dblA, out dblB);
             Assert.Equal((2.0, 2.0), (dblA, dblB));
             new SineSegment(1, 10, 4, 1, 0, -5, 5).GetHighLow(out dblA, out dblB);
