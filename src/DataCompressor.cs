@@ -35,7 +35,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 return compressedData;
             }
 
-            decimal compressRatio =  ((decimal)maxPoint) / ((decimal)totalpoints);
+            decimal compressRatio =  (decimal)maxPoint / totalpoints;
             compressedData = Compress(data, nStart, nLast, compressRatio);
             
             return compressedData;
@@ -74,7 +74,7 @@ namespace Keysight.Wfe.WaveformLibrary
         /// </summary>
         public int GetOptimalBucketSize(int nTotalPoint, decimal compressRatio, out int nBucketCount, out int lastbucketsize)
         {
-            int TargettedPoints = (int)((decimal)nTotalPoint * compressRatio);
+            int TargettedPoints = (int)(nTotalPoint * compressRatio);
             nBucketCount = TargettedPoints / 2;
             if (nBucketCount == 0)
                 nBucketCount = 1;

@@ -97,7 +97,7 @@ namespace Keysight.Wfe.WaveformLibrary
                     if (smple == 0)
                         amp = 0;
                     else
-                        amp = (float)lData[smple - 1];
+                        amp = lData[smple - 1];
                 }
                 if (amp > MaxCutOff)
                     amp = (float)MaxCutOff;

@@ -127,7 +127,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 IList<IToneNode> lTnode = null;
                 if (this.Tnode != null)
                     lTnode = new List<IToneNode>(this.Tnode);
-                return (ISegment)new MultiToneSegment(Cycles, DataSamplesCount, Amplitude, Offset, Phase, CenterFrequency,
+                return new MultiToneSegment(Cycles, DataSamplesCount, Amplitude, Offset, Phase, CenterFrequency,
                 NoofTones, ToneSpacing, TonePhase, TonePhaseType, lTnode, MinCutOff, MaxCutOff, this.SamplingRate);
             }
         }
@@ -288,7 +288,7 @@ namespace Keysight.Wfe.WaveformLibrary
             {
                 fInput[iLoop] = (float)Convert.ToDouble(lInput[iLoop]);
             }
-            fInput[lInput.Count] = (float)this._iDataSamplesCount;
+            fInput[lInput.Count] = this._iDataSamplesCount;
             fInput[lInput.Count + 1] = (float)_dblFs;
             IDspOperation multiToneOp = DspOperationFactory.GetDspOperation(EnumDspOperation.eMultiTone);
             var arrayInput = lData.ToArray();

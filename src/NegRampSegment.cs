@@ -61,10 +61,10 @@ namespace Keysight.Wfe.WaveformLibrary
         public override void GenerateData(SubArray<float> lData)
         {
             double samples;
-            double dblPhase = (double)_dblPhase;
+            double dblPhase = _dblPhase;
             // This is the position, in cycles, that each sample advances. For example, 2 cycles
             // over 1000 samples gives 0.002.
-            double dblXIncr = (double)_dblCycles / (double)_iDataSamplesCount;
+            double dblXIncr = _dblCycles / _iDataSamplesCount;
             // A negative phase in degrees is wrapped into 0..360 and then turned into a fraction
             // of a cycle, so -90 becomes 270 and then 0.75.
             if (_dblPhase < 0)
@@ -102,7 +102,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get
             {
-                ISegment oSegment = (ISegment)new NegRampSegment(Cycles, DataSamplesCount, Amplitude,
+                ISegment oSegment = new NegRampSegment(Cycles, DataSamplesCount, Amplitude,
                 Offset, Phase, MinCutOff, MaxCutOff);
                 return oSegment;
             }

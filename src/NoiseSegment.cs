@@ -80,7 +80,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 noise -= .5f;
                 noise *= 2;
                 noise = (float)(noise * dblAmplitude + _dblOffset);
-                noise = float.IsNaN(noise) ? (float)0 : noise;
+                noise = float.IsNaN(noise) ? 0 : noise;
                 if (noise > base.MaxCutOff)
                     noise = (float)MaxCutOff;
                 if (noise < base.MinCutOff)
@@ -134,7 +134,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get
             {
-                ISegment oSegment = (ISegment)new NoiseSegment(DataSamplesCount, Amplitude,
+                ISegment oSegment = new NoiseSegment(DataSamplesCount, Amplitude,
                 Offset, MinCutOff, MaxCutOff);
                 return oSegment;
             }

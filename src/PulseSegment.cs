@@ -101,8 +101,8 @@ namespace Keysight.Wfe.WaveformLibrary
         public override void GenerateData(SubArray<float> lData)
         {
             float samples;
-            double dblXIncr = (double)_dblCycles / (double)_iDataSamplesCount;
-            double dblPhase = (double)_dblPhase;
+            double dblXIncr = _dblCycles / _iDataSamplesCount;
+            double dblPhase = _dblPhase;
             if (_dblPhase < 0)
                 dblPhase = 360 + _dblPhase;
             dblPhase /= 360.0;
@@ -119,7 +119,7 @@ namespace Keysight.Wfe.WaveformLibrary
             dblFallSamples /= _iDataSamplesCount;
             // This truncates. For example, 1000 samples over 3 cycles gives 333 per cycle, and the
             // 1 leftover sample is filled afterwards by copying from the start.
-            long NumberOfSamplesPerCycle = (long)((double)_iDataSamplesCount / _dblCycles);
+            long NumberOfSamplesPerCycle = (long)(_iDataSamplesCount / _dblCycles);
             long PhaseSamples = (long)(dblPhase * NumberOfSamplesPerCycle);
             float[] pulseCoeff = new float[NumberOfSamplesPerCycle]; ;
             long RiseSamples = (long)(NumberOfSamplesPerCycle * dblRiseSamples);
@@ -142,7 +142,7 @@ namespace Keysight.Wfe.WaveformLibrary
                     // width fraction.
                     samples = samples < dblPulseWidth ? 1 : 0;
                     samples = (float)(samples * dblAmplitude + _dblOffset);
-                    samples = float.IsNaN(samples) ? (float)0 : samples;
+                    samples = float.IsNaN(samples) ? 0 : samples;
                     if (samples > base.MaxCutOff)
                         samples = (float)MaxCutOff;
                     if (samples < base.MinCutOff)
@@ -172,9 +172,9 @@ namespace Keysight.Wfe.WaveformLibrary
                                 if (_eRiseTransitionType == enumTransitionType.eSine)
                                     samples = (float)((1 - Math.Cos(Math.PI * iLoop / RiseSamples)) / 2);
                                 else
-                                    samples = (float)(RiseSlope * 2.0 * (double)(iLoop));
+                                    samples = (float)(RiseSlope * 2.0 * iLoop);
                                 samples = (float)(samples * dblAmplitude + _dblOffset);
-                                samples = float.IsNaN(samples) ? (float)0 : samples;
+                                samples = float.IsNaN(samples) ? 0 : samples;
                                 if (samples > base.MaxCutOff)
                                     samples = (float)MaxCutOff;
                                 if (samples < base.MinCutOff)
@@ -188,7 +188,7 @@ namespace Keysight.Wfe.WaveformLibrary
                     {
                         // Any fraction below the width is forced to 1. Otherwise the fraction
                         // itself is used as the level.
-                        samples = (float)(dblXIncr * ((double)(iLoop - RiseSamples)));
+                        samples = (float)(dblXIncr * (iLoop - RiseSamples));
                         samples = samples - (Int64)samples;
                         if (samples < dblPulseWidth)
                             samples = 1.0f;
@@ -211,9 +211,9 @@ namespace Keysight.Wfe.WaveformLibrary
                                 if (_eFallTransitionType == enumTransitionType.eSine)
                                     samples = (float)((1 + Math.Cos(Math.PI * (iLoop - (dream1Width + RiseSamples)) / FallSamples)) / 2);
                                 else
-                                    samples = (float)((-2.0 * FallSlope * 1.0) * (double)(iLoop - (dream1Width + RiseSamples)) + 1.0);
+                                    samples = (float)((-2.0 * FallSlope * 1.0) * (iLoop - (dream1Width + RiseSamples)) + 1.0);
                                 samples = (float)(samples * dblAmplitude + _dblOffset);
-                                samples = float.IsNaN(samples) ? (float)0 : samples;
+                                samples = float.IsNaN(samples) ? 0 : samples;
                                 if (samples > base.MaxCutOff)
                                     samples = (float)MaxCutOff;
                                 if (samples < base.MinCutOff)
@@ -227,7 +227,7 @@ namespace Keysight.Wfe.WaveformLibrary
                     // fraction computed above is overwritten.
                     for (Int64 iLoop = NumberOfSamplesPerCycle - dream2End; iLoop < NumberOfSamplesPerCycle; iLoop++)
                     {
-                        samples = (float)(dblXIncr * ((double)(iLoop - (NumberOfSamplesPerCycle - dream2End))));
+                        samples = (float)(dblXIncr * (iLoop - (NumberOfSamplesPerCycle - dream2End)));
                         samples = samples - (Int64)samples;
                         samples = 0;
                         samples = (float)(samples * dblAmplitude + _dblOffset);
@@ -303,7 +303,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get
             {
-                ISegment oSegment = (ISegment)new PulseSegment(Cycles, DataSamplesCount, Amplitude,
+                ISegment oSegment = new PulseSegment(Cycles, DataSamplesCount, Amplitude,
                     Offset, Phase, PulseWidth, RiseSamples, FallSamples, RiseTransitionType
                     , FallTransitionType, MinCutOff, MaxCutOff, SamplingRate);
                 return oSegment;

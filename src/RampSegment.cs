@@ -93,14 +93,14 @@ namespace Keysight.Wfe.WaveformLibrary
         public override void GenerateData(SubArray<float> lData)
         {
             float samples;
-            double dblXIncr = (double)_dblCycles / (double)_iDataSamplesCount;
-            double dblPhase = (double)_dblPhase;
+            double dblXIncr = _dblCycles / _iDataSamplesCount;
+            double dblPhase = _dblPhase;
             if (_dblPhase < 0)
                 dblPhase = 360 + _dblPhase;
             dblPhase /= 360.0;
             // The samples per cycle are truncated, and the remainder is filled after the loop by
             // copying from the start.
-            long NumberOfSamplesPerCycle = (long)((double)_iDataSamplesCount / _dblCycles);
+            long NumberOfSamplesPerCycle = (long)(_iDataSamplesCount / _dblCycles);
             long PhaseSamples = (long)(dblPhase * NumberOfSamplesPerCycle);
             double dblAmplitude = this.WaveType.AmpCorrection(_dblAmplitude);
             for (Int64 i = 0; i < _dblCycles; i++)
@@ -122,7 +122,7 @@ namespace Keysight.Wfe.WaveformLibrary
                         samples = (float)(((-2) * dblXIncr * 1.0 / (1 - _dblSymmetry)) * iLoop + ((1 + _dblSymmetry) / (1 - _dblSymmetry)) * 1.0);
                     }
                     samples = (float)(samples * dblAmplitude + _dblOffset);
-                    samples = float.IsNaN(samples) ? (float)0 : samples;
+                    samples = float.IsNaN(samples) ? 0 : samples;
                     if (samples > base.MaxCutOff)
                         samples = (float)MaxCutOff;
                     if (samples < base.MinCutOff)
@@ -162,7 +162,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get
             {
-                ISegment oSegment = (ISegment)new RampSegment(Cycles, DataSamplesCount, Amplitude,
+                ISegment oSegment = new RampSegment(Cycles, DataSamplesCount, Amplitude,
                 Offset, Phase, Symmetry * 100, MinCutOff, MaxCutOff);
                 return oSegment;
             }

@@ -203,7 +203,7 @@ namespace Keysight.Wfe.WaveformLibrary
 
                     for (int i = 0; i < readByte; i += nSize)
                     {
-                        float fPoint = (float)BitConverter.ToSingle(_byteData, i);
+                        float fPoint = BitConverter.ToSingle(_byteData, i);
                         sb.Append(fPoint.ToString() + PointSeperator);
                         Counter++;
                         if (Counter >= pointCount)

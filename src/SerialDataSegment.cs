@@ -85,9 +85,9 @@ namespace Keysight.Wfe.WaveformLibrary
                 }
                 // A nonzero digit maps to +1 and 0 maps to -1 before amplitude and offset are
                 // applied.
-                samples = iValue > 0 ? (float)1 : (float)(-1);
+                samples = iValue > 0 ? 1 : -1;
                 samples = (float)(samples * dblAmplitude + _dblOffset);
-                samples = float.IsNaN(samples) ? (float)0 : samples;
+                samples = float.IsNaN(samples) ? 0 : samples;
                 if (samples > base.MaxCutOff)
                     samples = (float)MaxCutOff;
                 if (samples < base.MinCutOff)
@@ -137,7 +137,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get
             {
-                ISegment oSegment = (ISegment)new SerialDataSegment(DataSamplesCount, Amplitude, Offset,
+                ISegment oSegment = new SerialDataSegment(DataSamplesCount, Amplitude, Offset,
                  UserData, MinCutOff, MaxCutOff);
                 return oSegment;
             }

@@ -68,8 +68,8 @@ namespace Keysight.Wfe.WaveformLibrary
             // Below this magnitude the argument is treated as zero, and sinc(0) = 1 is used
             // instead of dividing 0 by 0.
             double ZERO = 1e-12;
-            double dblXIncr = (double)_dblCycles / (double)_iDataSamplesCount;
-            double dblPhase = (double)_dblPhase;
+            double dblXIncr = _dblCycles / _iDataSamplesCount;
+            double dblPhase = _dblPhase;
             if (_dblPhase < 0)
                 dblPhase = 360 + _dblPhase;
             dblPhase /= 360.0;
@@ -95,7 +95,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 // Amplitude and offset are applied to the sinc value, whose peak value is 1.
                 samples *= (float)dblAmplitude;
                 samples = samples + (float)_dblOffset;
-                samples = float.IsNaN(samples) ? (float)0 : samples;
+                samples = float.IsNaN(samples) ? 0 : samples;
                 if (samples > base.MaxCutOff)
                     samples = (float)MaxCutOff;
                 if (samples < base.MinCutOff)
@@ -119,7 +119,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get
             {
-                ISegment oSegment = (ISegment)new SincSegment(Cycles, DataSamplesCount, Amplitude,
+                ISegment oSegment = new SincSegment(Cycles, DataSamplesCount, Amplitude,
                 Offset, Phase, ZeroCrossing, MinCutOff, MaxCutOff);
                 return oSegment;
             }

@@ -90,7 +90,7 @@ namespace Keysight.Wfe.WaveformLibrary
 
                 // The first DutyCycle fraction of each cycle is high (+1) and the rest is low
                 // (-1). For example, at 0.25 a position of 0.2 is high and 0.3 is low.
-                dataPointValue = (float)(dataPointValue < _dblDutyCycle ? 1 : -1);
+                dataPointValue = dataPointValue < _dblDutyCycle ? 1 : -1;
                 // The ±1 level is scaled by the corrected amplitude and shifted by the offset
                 // before the cut-off clamp.
                 dataPointValue = (float)(dataPointValue * samples + _dblOffset);

@@ -82,9 +82,9 @@ namespace Keysight.Wfe.WaveformLibrary
             // 25% of 400 gives 100.
             long iSurgeMarker = (long)((dataSamplesCount * _dblSurgeFactor / 100));
             // The rise spans 0..1 over the samples before the marker.
-            double actualSurgeIncrementor = 1.0 / (double)iSurgeMarker;
+            double actualSurgeIncrementor = 1.0 / iSurgeMarker;
             // The decay spans 0..1 over the samples from the marker to the end of the cycle.
-            double actulSurgeDecrementor = 1.0 / (double)(dataSamplesCount - iSurgeMarker);
+            double actulSurgeDecrementor = 1.0 / (dataSamplesCount - iSurgeMarker);
 
             // upto the surge location
             for (long i = 0; i < iSurgeMarker; i++)
@@ -92,7 +92,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 dataPointValue = (float)(actualSurgeIncrementor * i);
                 dataPointValue -= (long)dataPointValue;
                 // Rise shape is 1 - e^(RiseDamp·x). It starts at 0 when x = 0.
-                dataPointValue = (float)(1 - (Math.Exp(_dblRiseDampFactor * (double)dataPointValue)));
+                dataPointValue = (float)(1 - (Math.Exp(_dblRiseDampFactor * dataPointValue)));
 
                 dataPointValue = (float)(dataPointValue * samples + _dblOffset);
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
@@ -111,7 +111,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 dataPointValue = (float)(actulSurgeDecrementor * (i - iSurgeMarker));
                 dataPointValue -= (long)dataPointValue;
                 // Decay shape is e^(FallDamp·x). It starts at 1 at the marker.
-                dataPointValue = (float)Math.Exp(_dblFallDampFactor * (double)dataPointValue);
+                dataPointValue = (float)Math.Exp(_dblFallDampFactor * dataPointValue);
                 dataPointValue = (float)(dataPointValue * samples + _dblOffset);
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 

@@ -105,8 +105,8 @@ namespace Keysight.Wfe.WaveformLibrary
             long iFallMarker = (long)((dataSamplesCount * _dblFallSamples / 100));
             long iHoldMarker = (long)((dataSamplesCount * _dblHoldSamples / 100));
             // Slope per sample of the rise, so the rise reaches 1 at its end.
-            double actualRiseIncrementor = 1.0 / (double)iRiseMarker;
-            double actulFallDecrementor = 1.0 / (double)iFallMarker;
+            double actualRiseIncrementor = 1.0 / iRiseMarker;
+            double actulFallDecrementor = 1.0 / iFallMarker;
 
             //Offset
 

@@ -240,7 +240,7 @@ namespace Keysight.Wfe.WaveformLibrary
             oDecimatedDataRequest.Bucketsize = Bucketsize;
             oDecimatedDataRequest.Data = outData;
             if (outData.Length > 0)
-                oDecimatedDataRequest.DecimationFactor =  (decimal)nPtCount /  (decimal)outData.Length;
+                oDecimatedDataRequest.DecimationFactor =  (decimal)nPtCount / outData.Length;
             oDecimatedDataRequest.nTotalSampleAvailable = _nActualSample;
             data = null;
             return true;
@@ -515,7 +515,7 @@ namespace Keysight.Wfe.WaveformLibrary
 
                 // The else-if is safe here: since both start at the first value, a new minimum can
                 // never also be a new maximum.
-                for (Int32 i = (int)(nStartIndex) + 1; ((i <= nLastIndex) && (i < _nActualSample)); i++)
+                for (Int32 i = nStartIndex + 1; ((i <= nLastIndex) && (i < _nActualSample)); i++)
                 {
                     Single data = _data[i];
                     if (data< dMin)
