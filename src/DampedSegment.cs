@@ -44,9 +44,6 @@ namespace Keysight.Wfe.WaveformLibrary
             float fVal = 0;
             double dDiv = 0;
             double dblPhase = _dblPhase;
-            // The sine makes ZeroCrossing half periods, so crosses the offset ZeroCrossing times,
-            // within each cycle.
-            double pi = (4 * Math.Atan(1));
             dDiv = _dblCycles / _iDataSamplesCount;
             if (_dblPhase < 0) dblPhase = 360 + _dblPhase;
             dblPhase /= 360;
@@ -60,8 +57,10 @@ namespace Keysight.Wfe.WaveformLibrary
                 temp = (float)(dDiv * i + dblPhase);
                 temp = temp - (long)temp;
                 // The envelope is e to the power of minus DecayConstant times t, so at the end of
-                // a cycle a constant of 5 leaves about 0.7 percent of the amplitude.
-                fVal = (float)(Math.Exp(-_dblDecayConstant * temp) * Math.Sin(_dblZeroCrossing * pi * temp));
+                // a cycle a constant of 5 leaves about 0.7 percent of the amplitude. The sine makes
+                // ZeroCrossing half periods, so crosses the offset ZeroCrossing times, within each
+                // cycle.
+                fVal = (float)(Math.Exp(-_dblDecayConstant * temp) * Math.Sin(_dblZeroCrossing * Math.PI * temp));
                 fVal = (float)(fVal * amp + _dblOffset);
                 fVal = float.IsNaN(fVal) ? 0 : fVal;
                 if (fVal > MaxCutOff) fVal = (float)MaxCutOff;

@@ -62,8 +62,8 @@ namespace Keysight.Wfe.WaveformLibrary
             float[] JunkSegment = new float[_iDataSamplesCount];
             float amp, rms = 0.0f;
             double CrestFactor1 = _dblCrestFactor;
-            // 8 * atan(1) equals 2π, one full turn in radians.
-            double w = 8 * Math.Atan(1);
+            // 2π, one full turn in radians.
+            double w = 2 * Math.PI;
             double m, n;
             double phase = _dblPhase;
             // Cycles per sample; for 1000 samples and 4 cycles this is 0.004.

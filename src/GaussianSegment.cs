@@ -78,7 +78,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 phase = 360.0 + _dblPhase;
                 phase /= 360;
             }
-            w = 8 * Math.Atan(1);
+            w = 2 * Math.PI;
             AmpFactor = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
             for (long i = 0; i < _iDataSamplesCount; i++)
             {

@@ -57,7 +57,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             long smple;
             float amp;
-            double w = 8 * Math.Atan(1);
+            double w = 2 * Math.PI;
             double m;
             double phase = _dblPhase;
             // Cycles per sample; the fractional part of m * smple + phase is the position in the

@@ -61,8 +61,6 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="lData"></param>
         public override void GenerateData(SubArray<float> lData)
         {
-            // This gives pi computed as 4·atan(1).
-            double pi = 4.0 * Math.Atan(1.0);
             float samples;
             double sinc_x, absx;
             // Below this magnitude the argument is treated as zero, and sinc(0) = 1 is used
@@ -86,7 +84,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 absx = (sinc_x > 0.0) ? sinc_x : (-sinc_x);
                 if (absx > ZERO)
                 {
-                    samples = (float)(Math.Sin(sinc_x * pi) / (sinc_x * pi));
+                    samples = (float)(Math.Sin(sinc_x * Math.PI) / (sinc_x * Math.PI));
                 }
                 else
                 {

@@ -42,9 +42,9 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             float dataPointValue;
 
-            // 8·atan(1) is 2π, so this holds a full turn in radians rather than π. Sin below
-            // therefore covers one period as the cycle fraction goes from 0 to 1.
-            double pi = 8.0 * System.Math.Atan(1.0);
+            // 2π, a full turn in radians, so Sin below covers one period as the cycle fraction
+            // goes from 0 to 1.
+            double w = 2 * System.Math.PI;
 
             double dblFrequency;
             double dblPhase = _dblPhase;
@@ -73,7 +73,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 dataPointValue = (float)(dblFrequency * i + dblPhase);
                 // Keeps only the fractional part, so every cycle repeats the same 0..1 range.
                 dataPointValue -= (long)dataPointValue;
-                dataPointValue = (float)(System.Math.Sin(dataPointValue * pi) * samples + _dblOffset);
+                dataPointValue = (float)(System.Math.Sin(dataPointValue * w) * samples + _dblOffset);
                 // A NaN result is written as 0 so it never reaches the buffer.
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 
