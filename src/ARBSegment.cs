@@ -2,7 +2,6 @@ namespace Keysight.Wfe.WaveformLibrary
 {
     using System;
     using System.Linq;
-    using System.Text;
     using System.Xml;
     using Keysight.Wfe.Common;
 
@@ -133,7 +132,6 @@ namespace Keysight.Wfe.WaveformLibrary
             {
                 lData[i] = array[i];
             }
-            array = null;
         }
 
         /// <summary>
@@ -200,7 +198,6 @@ namespace Keysight.Wfe.WaveformLibrary
                 {
                     byte[] value = BitConverter.GetBytes(_dDataPoints[i]);
                     oWriter.WriteBase64(value, 0, value.Length);
-                    value = null;
                 }
             }
             else if (StartIndex >= 0 && EndIndex >= 0 && _Canvas != null)
@@ -209,7 +206,6 @@ namespace Keysight.Wfe.WaveformLibrary
                 {
                     byte[] value = BitConverter.GetBytes(_Canvas.GetDataPointAt(i));
                     oWriter.WriteBase64(value, 0, value.Length);
-                    value = null;
                 }
             }
         }

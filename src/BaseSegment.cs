@@ -5,10 +5,8 @@ namespace Keysight.Wfe.WaveformLibrary
     using System.Linq;
     using System.Collections.ObjectModel;
 
-    using Keysight.Wfe;
     using Keysight.Wfe.Common;
     using Keysight.Wfe.DspLib;
-    using Keysight.Wfe.Diagnostic;
     using System.Xml;
 
     /// <summary>

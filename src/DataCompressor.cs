@@ -110,8 +110,6 @@ namespace Keysight.Wfe.WaveformLibrary
                 List<float> outputVal = GetReduceDataFromBucket(data, bucketIndex, bucketIndex + Bucketsize);
 
                 returnVal.AddRange(outputVal);
-                outputVal.Clear();
-                outputVal = null;
             }
             return returnVal;
         }

@@ -61,10 +61,10 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             float[] JunkSegment = new float[_iDataSamplesCount];
             float amp, rms = 0.0f;
-            double CrestFactor1 = _dblCrestFactor;
+            double CrestFactor1;
             // 2π, one full turn in radians.
             double w = 2 * Math.PI;
-            double m, n;
+            double m;
             double phase = _dblPhase;
             // Cycles per sample; for 1000 samples and 4 cycles this is 0.004.
             m = _dblCycles / _iDataSamplesCount;
@@ -102,8 +102,6 @@ namespace Keysight.Wfe.WaveformLibrary
                 {
                     lData[i] = (float)_dblOffset;
                 }
-                JunkSegment = null;
-                RampSegment = null;
                 return;
             }
             else
@@ -254,9 +252,6 @@ namespace Keysight.Wfe.WaveformLibrary
                     }
                 }
             }
-            JunkSegment = null;
-            RampSegment = null;
-
         }
 
 

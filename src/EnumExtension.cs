@@ -1,5 +1,3 @@
-using System;
-
 namespace Keysight.Wfe.WaveformLibrary
 {
     /// <summary>

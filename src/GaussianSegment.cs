@@ -115,11 +115,9 @@ namespace Keysight.Wfe.WaveformLibrary
         private float MyGaussian(double val)
         {
             float fGauss;
-            double fwhm = _dblFullWidth;
+            double fwhm;
             // Samples per cycle truncated to int; 1000 samples over 3 cycles gives 333.
             int iSmplsPerCycle = (int)(_iDataSamplesCount / _dblCycles);
-            double dblSmplsPerDegree = iSmplsPerCycle / 360.0;
-            int dPhasePosition = (int)(Math.Ceiling(dblSmplsPerDegree * _dblPhase));
             // The peak is centred at half a cycle; integer division puts it at 166 for 333
             // samples.
             double dblMeanPosition = iSmplsPerCycle / 2;

@@ -1,5 +1,3 @@
-using Keysight.Wfe.Common;
-
 namespace Keysight.Wfe.WaveformLibrary
 {
     /// <summary>

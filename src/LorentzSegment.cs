@@ -2,7 +2,6 @@ namespace Keysight.Wfe.WaveformLibrary
 {
     using System;
     using Keysight.Wfe.Common;
-    using Keysight.Wfe.DspLib;
 
     /// <summary>
     /// LorentzSegment.cs

@@ -3,7 +3,6 @@ using System;
 namespace Keysight.Wfe.WaveformLibrary
 {
     using Keysight.Wfe.Common;
-    using Keysight.Wfe.DspLib;
     /// <summary>
     /// This class will generate negative ramp waveform
     /// </summary>

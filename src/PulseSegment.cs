@@ -2,7 +2,6 @@ using System;
 namespace Keysight.Wfe.WaveformLibrary
 {
     using Keysight.Wfe.Common;
-    using Keysight.Wfe.DspLib;
     /// <summary>
     /// Generates Pulse Waveform
     /// </summary>
@@ -121,7 +120,7 @@ namespace Keysight.Wfe.WaveformLibrary
             // 1 leftover sample is filled afterwards by copying from the start.
             long NumberOfSamplesPerCycle = (long)(_iDataSamplesCount / _dblCycles);
             long PhaseSamples = (long)(dblPhase * NumberOfSamplesPerCycle);
-            float[] pulseCoeff = new float[NumberOfSamplesPerCycle]; ;
+            float[] pulseCoeff = new float[NumberOfSamplesPerCycle];
             long RiseSamples = (long)(NumberOfSamplesPerCycle * dblRiseSamples);
             long FallSamples = (long)(NumberOfSamplesPerCycle * dblFallSamples);
             // A zero RiseSamples or FallSamples gives an infinite slope here, but that slope is
@@ -201,7 +200,6 @@ namespace Keysight.Wfe.WaveformLibrary
                     }
 
 
-                    samples = 0;
                     if ((FallSamples != 0))
                     {
                         if (_eFallTransitionType == enumTransitionType.eRamp || _eFallTransitionType == enumTransitionType.eSine)
@@ -223,12 +221,9 @@ namespace Keysight.Wfe.WaveformLibrary
                         }
                     }
 
-                    // The trailing low part is always level 0 before the offset is applied; the
-                    // fraction computed above is overwritten.
+                    // The trailing low part is always level 0 before the offset is applied.
                     for (Int64 iLoop = NumberOfSamplesPerCycle - dream2End; iLoop < NumberOfSamplesPerCycle; iLoop++)
                     {
-                        samples = (float)(dblXIncr * (iLoop - (NumberOfSamplesPerCycle - dream2End)));
-                        samples = samples - (Int64)samples;
                         samples = 0;
                         samples = (float)(samples * dblAmplitude + _dblOffset);
                         if (samples > base.MaxCutOff)

@@ -1,8 +1,6 @@
 using Keysight.Wfe.Common;
-using Keysight.Wfe.WaveformLibrary;
 using System;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Threading;
 
@@ -95,15 +93,12 @@ namespace Keysight.Wfe.WaveformLibrary
             {
                 _FileStream.Seek(0, SeekOrigin.Begin);
                 int maxpts = _data.Length;
-                byte[] _byteData = null;
-                _byteData = BitConverter.GetBytes(_data.Length);
-                _FileStream.Write(_byteData, 0, _byteData.Length);
-                _byteData = null;
+                byte[] byteData = BitConverter.GetBytes(_data.Length);
+                _FileStream.Write(byteData, 0, byteData.Length);
                 for (int i = 0; i < maxpts; i++)
                 {
-                    _byteData = BitConverter.GetBytes(_data[i]);
-                    _FileStream.Write(_byteData, 0, _byteData.Length);
-                    _byteData = null;
+                    byteData = BitConverter.GetBytes(_data[i]);
+                    _FileStream.Write(byteData, 0, byteData.Length);
                 }
                 
                 _FileStream.Flush();
@@ -125,24 +120,23 @@ namespace Keysight.Wfe.WaveformLibrary
                 float[] fPointArray = null;
                 const int nSize = sizeof(Single);
                 const int bufferSize = nSize * 10000;
-                byte[] _byteData = new byte[bufferSize];
-                int readByte = _FileStream.Read(_byteData, 0, 4);
-                int pointCount = BitConverter.ToInt32(_byteData, 0);
+                byte[] byteData = new byte[bufferSize];
+                int readByte = _FileStream.Read(byteData, 0, 4);
+                int pointCount = BitConverter.ToInt32(byteData, 0);
                 fPointArray = new float[pointCount];
                 int Counter = 0;
                 while(_FileStream.Position != _FileStream.Length && Counter < pointCount)
                 {
-                    readByte = _FileStream.Read(_byteData, 0, bufferSize);
+                    readByte = _FileStream.Read(byteData, 0, bufferSize);
                     
                     for (int i = 0; i < readByte; i += nSize)
                     {
-                        fPointArray[Counter] = BitConverter.ToSingle(_byteData, i);
+                        fPointArray[Counter] = BitConverter.ToSingle(byteData, i);
                         Counter++;
                         if (Counter >= pointCount)
                             break;
                     }
                 }
-                _byteData = null;
                 return fPointArray;
             }
         }
@@ -158,17 +152,17 @@ namespace Keysight.Wfe.WaveformLibrary
                 _FileStream.Seek(0, SeekOrigin.Begin);
                 const int nSize = sizeof(Single);
                 const int bufferSize = nSize * 10000;
-                byte[] _byteData = new byte[bufferSize];
-                int readByte = _FileStream.Read(_byteData, 0, 4);
-                int pointCount = BitConverter.ToInt32(_byteData, 0);
+                byte[] byteData = new byte[bufferSize];
+                int readByte = _FileStream.Read(byteData, 0, 4);
+                int pointCount = BitConverter.ToInt32(byteData, 0);
                 int Counter = 0;
                 while (_FileStream.Position != _FileStream.Length && Counter < pointCount)
                 {
-                    readByte = _FileStream.Read(_byteData, 0, bufferSize);
+                    readByte = _FileStream.Read(byteData, 0, bufferSize);
 
                     for (int i = 0; i < readByte; i += nSize)
                     {
-                        double fPoint = BitConverter.ToSingle(_byteData, i);
+                        double fPoint = BitConverter.ToSingle(byteData, i);
                         byte[] fbyte = BitConverter.GetBytes(fPoint);
                         oStream.Write(fbyte, 0, fbyte.Length);
                         Counter++;
@@ -176,7 +170,6 @@ namespace Keysight.Wfe.WaveformLibrary
                             break;
                     }
                 }
-                _byteData = null;
             }
         }
 
@@ -193,24 +186,23 @@ namespace Keysight.Wfe.WaveformLibrary
                 _FileStream.Seek(0, SeekOrigin.Begin);
                 const int nSize = sizeof(Single);
                 const int bufferSize = nSize * 10000;
-                byte[] _byteData = new byte[bufferSize];
-                int readByte = _FileStream.Read(_byteData, 0, 4);
-                int pointCount = BitConverter.ToInt32(_byteData, 0);
+                byte[] byteData = new byte[bufferSize];
+                int readByte = _FileStream.Read(byteData, 0, 4);
+                int pointCount = BitConverter.ToInt32(byteData, 0);
                 int Counter = 0;
                 while (_FileStream.Position != _FileStream.Length && Counter < pointCount)
                 {
-                    readByte = _FileStream.Read(_byteData, 0, bufferSize);
+                    readByte = _FileStream.Read(byteData, 0, bufferSize);
 
                     for (int i = 0; i < readByte; i += nSize)
                     {
-                        float fPoint = BitConverter.ToSingle(_byteData, i);
+                        float fPoint = BitConverter.ToSingle(byteData, i);
                         sb.Append(fPoint.ToString() + PointSeperator);
                         Counter++;
                         if (Counter >= pointCount)
                             break;
                     }
                 }
-                _byteData = null;
 
                 return sb.ToString();
             }

@@ -1,5 +1,3 @@
-using Keysight.Wfe.WaveformLibrary;
-
 namespace Keysight.Wfe.WaveformLibrary
 {
     /// <summary>

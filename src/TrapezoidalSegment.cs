@@ -145,8 +145,6 @@ namespace Keysight.Wfe.WaveformLibrary
                 dblBufferSamples[iPointIndex] = dataPointValue;
             }
 
-            dataPointValue = 0;
-
             // Falling edge from 1 down toward 0 before scaling.
             for (iPointIndex = (iRiseMarker + iDelayMarker + iHoldMarker); iPointIndex < (iRiseMarker + iDelayMarker + iHoldMarker + iFallMarker); iPointIndex++)
             {

@@ -158,7 +158,6 @@ namespace Keysight.Wfe.WaveformLibrary
             oDecimatedDataRequest.nSamplesReturned = -1;
             oDecimatedDataRequest.nTotalSampleAvailable = -1;
 
-            float[] outD;
             var beginIndex = oDecimatedDataRequest.beginIdx;
             var endIndex = oDecimatedDataRequest.endIdx;
 
@@ -234,15 +233,12 @@ namespace Keysight.Wfe.WaveformLibrary
                 }
             }
 
-            outD = outData;
-
             oDecimatedDataRequest.nSamplesReturned = outData.Length;
             oDecimatedDataRequest.Bucketsize = Bucketsize;
             oDecimatedDataRequest.Data = outData;
             if (outData.Length > 0)
                 oDecimatedDataRequest.DecimationFactor =  (decimal)nPtCount / outData.Length;
             oDecimatedDataRequest.nTotalSampleAvailable = _nActualSample;
-            data = null;
             return true;
         }
 
