@@ -155,7 +155,7 @@ namespace Keysight.Wfe.WaveformLibrary
             get { return enumWaveType.eARBSegment; }
         }
 
-        #region IWFEWaveformSegment Members
+        #region ISegment Members
 
         /// <summary>
         /// Clone Segment

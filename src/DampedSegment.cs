@@ -74,7 +74,7 @@ namespace Keysight.Wfe.WaveformLibrary
             get { return enumWaveType.eDampedSegment; }
         }
 
-        #region IWFEWaveformSegment Members
+        #region ISegment Members
 
         /// <summary>
         /// Clone Segment

@@ -74,8 +74,8 @@ namespace Keysight.Wfe.WaveformLibrary
         /// </summary>
         public int GetOptimalBucketSize(int nTotalPoint, decimal compressRatio, out int nBucketCount, out int lastbucketsize)
         {
-            int TargettedPoints = (int)(nTotalPoint * compressRatio);
-            nBucketCount = TargettedPoints / 2;
+            int TargetedPoints = (int)(nTotalPoint * compressRatio);
+            nBucketCount = TargetedPoints / 2;
             if (nBucketCount == 0)
                 nBucketCount = 1;
 

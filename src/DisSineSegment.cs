@@ -59,9 +59,9 @@ namespace Keysight.Wfe.WaveformLibrary
         /// <param name="lData">The l data.</param>
         public override void GenerateData(SubArray<float> lData)
         {
-            float[] JunkSegment = new float[_iDataSamplesCount];
-            float amp, rms = 0.0f;
-            double CrestFactor1;
+            float[] SquaredSamples = new float[_iDataSamplesCount];
+            float amp, SumOfSquares = 0.0f;
+            double CrestRatio;
             // 2π, one full turn in radians.
             double w = 2 * Math.PI;
             double m;
@@ -90,8 +90,8 @@ namespace Keysight.Wfe.WaveformLibrary
             // gives 83.
             long StartLocationFromLeft = (long)(phase * TotalSamplesInOneCycle);
 
-            float[] RampSegment = new float[TotalSamplesInOneCycle];
-            double RampAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+            float[] CycleSamples = new float[TotalSamplesInOneCycle];
+            double dblAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
 
 
             // A crest factor of exactly 100 outputs a flat line at the offset and skips all
@@ -108,7 +108,7 @@ namespace Keysight.Wfe.WaveformLibrary
             {
                 // Maps crest factor linearly onto a ratio starting at 1.414; for 50 this is 1.414
                 // + 0.2925 = 1.7065.
-                CrestFactor1 = ((1.414 + (_dblCrestFactor * 0.00585)));
+                CrestRatio = ((1.414 + (_dblCrestFactor * 0.00585)));
 
                 // First pass builds a plain clipped sine only to sum its squares; these samples
                 // are overwritten later in lData.
@@ -116,7 +116,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 {
                     amp = (float)(m * i);
                     amp -= (long)amp;
-                    amp = (float)(Math.Sin(amp * w) * RampAmplitude);
+                    amp = (float)(Math.Sin(amp * w) * dblAmplitude);
                     if (float.IsNaN(amp))
                         amp = 0;
 
@@ -125,80 +125,80 @@ namespace Keysight.Wfe.WaveformLibrary
                     if (amp < MinCutOff)
                         amp = (float)MinCutOff;
                     lData[i] = amp;
-                    JunkSegment[i] = (float)(Math.Pow(lData[i], 2));
-                    rms += JunkSegment[i];
+                    SquaredSamples[i] = (float)(Math.Pow(lData[i], 2));
+                    SumOfSquares += SquaredSamples[i];
                 }
 
                 // Sum of squares over amplitude squared; a full sine gives about half the sample
                 // count, e.g. 500 for 1000 samples.
-                float _dblPhaseAngle = (float)(rms / (Math.Pow(RampAmplitude, 2)));
+                float PowerRatio = (float)(SumOfSquares / (Math.Pow(dblAmplitude, 2)));
 
                 // Samples per cycle to replace with the offset so the ratio is reached; negative
                 // results are forced to zero below.
-                long _dblActualOverShoot = (long)(((_dblPhaseAngle * Math.Pow(CrestFactor1, 2)) - _iDataSamplesCount) / (_dblCycles));
-                if (_dblActualOverShoot < 0)
-                    _dblActualOverShoot = 0;
+                long ActualOverShoot = (long)(((PowerRatio * Math.Pow(CrestRatio, 2)) - _iDataSamplesCount) / (_dblCycles));
+                if (ActualOverShoot < 0)
+                    ActualOverShoot = 0;
                 // Samples left per cycle for the two sine lobes; if this reaches zero the step
                 // below divides by zero.
-                long fractional_part = TotalSamplesInOneCycle - _dblActualOverShoot;
-                double _dblSine = 1.0 / (fractional_part);
+                long LobeSamples = TotalSamplesInOneCycle - ActualOverShoot;
+                double SineIncrement = 1.0 / (LobeSamples);
 
 
                 // Each cycle is built as: offset, positive half sine, offset, offset, negative
                 // half sine, offset, each gap being a quarter of the overshoot.
-                for (long i = 0; i < _dblActualOverShoot / 4; i++)
+                for (long i = 0; i < ActualOverShoot / 4; i++)
                 {
                     amp = (float)_dblOffset;
-                    if (i < RampSegment.Length)
-                        RampSegment[i] = amp;
+                    if (i < CycleSamples.Length)
+                        CycleSamples[i] = amp;
                 }
 
                 // Positive lobe spans half of the remaining samples, advancing one full turn per
-                // fractional_part samples, so it covers half a sine.
-                for (long i = _dblActualOverShoot / 4; i < fractional_part / 2 + _dblActualOverShoot / 4; i++)
+                // LobeSamples samples, so it covers half a sine.
+                for (long i = ActualOverShoot / 4; i < LobeSamples / 2 + ActualOverShoot / 4; i++)
                 {
                     amp =
-                    (float)(_dblSine * (i - _dblActualOverShoot / 4)
+                    (float)(SineIncrement * (i - ActualOverShoot / 4)
                             );
                     amp -= (long)amp;
                     amp =
-                        (float)(Math.Sin(amp * w) * RampAmplitude + _dblOffset);
+                        (float)(Math.Sin(amp * w) * dblAmplitude + _dblOffset);
                     if (float.IsNaN(amp))
                         amp = (float)_dblOffset;
                     if (amp > MaxCutOff)
                         amp = (float)MaxCutOff;
                     if (amp < MinCutOff)
                         amp = (float)MinCutOff;
-                    if (i < RampSegment.Length)
-                        RampSegment[i] = amp;
+                    if (i < CycleSamples.Length)
+                        CycleSamples[i] = amp;
                 }
 
-                for (long i = fractional_part / 2 + _dblActualOverShoot / 4; i < TotalSamplesInOneCycle / 2; i++)
+                for (long i = LobeSamples / 2 + ActualOverShoot / 4; i < TotalSamplesInOneCycle / 2; i++)
                 {
                     amp = (float)_dblOffset;
-                    if (i < RampSegment.Length)
-                        RampSegment[i] = amp;
+                    if (i < CycleSamples.Length)
+                        CycleSamples[i] = amp;
 
                 }
-                for (long i = TotalSamplesInOneCycle / 2; i < TotalSamplesInOneCycle / 2 + _dblActualOverShoot / 4; i++)
+                for (long i = TotalSamplesInOneCycle / 2; i < TotalSamplesInOneCycle / 2 + ActualOverShoot / 4; i++)
                 {
                     amp = (float)_dblOffset;
-                    if (i < RampSegment.Length)
-                        RampSegment[i] = amp;
+                    if (i < CycleSamples.Length)
+                        CycleSamples[i] = amp;
                 }
 
 
                 // Negative lobe mirrors the positive one and is capped at the offset so it never
                 // goes above it.
-                for (long i = TotalSamplesInOneCycle / 2 + _dblActualOverShoot / 4; i < TotalSamplesInOneCycle - _dblActualOverShoot / 4; i++)//Full Sine in End
+                for (long i = TotalSamplesInOneCycle / 2 + ActualOverShoot / 4; i < TotalSamplesInOneCycle - ActualOverShoot / 4; i++)//Full Sine in End
                 {
                     amp =
-                        (float)(_dblSine * (i - (TotalSamplesInOneCycle / 2 + _dblActualOverShoot / 4)
+                        (float)(SineIncrement * (i - (TotalSamplesInOneCycle / 2 + ActualOverShoot / 4)
                                 ));
 
                     amp -= (long)amp;
                     amp =
-                    (float)(-Math.Sin(amp * w) * RampAmplitude + _dblOffset);
+                    (float)(-Math.Sin(amp * w) * dblAmplitude + _dblOffset);
                     if (amp > _dblOffset)
                         amp = (float)_dblOffset;
                     if (float.IsNaN(amp))
@@ -208,15 +208,15 @@ namespace Keysight.Wfe.WaveformLibrary
                     if (amp < MinCutOff)
                         amp = (float)MinCutOff;
 
-                    if (i < RampSegment.Length)
-                        RampSegment[i] = amp;
+                    if (i < CycleSamples.Length)
+                        CycleSamples[i] = amp;
                 }
 
-                for (long i = TotalSamplesInOneCycle - _dblActualOverShoot / 4; i < TotalSamplesInOneCycle; i++)
+                for (long i = TotalSamplesInOneCycle - ActualOverShoot / 4; i < TotalSamplesInOneCycle; i++)
                 {
                     amp = (float)_dblOffset;
-                    if (i < RampSegment.Length)
-                        RampSegment[i] = amp;
+                    if (i < CycleSamples.Length)
+                        CycleSamples[i] = amp;
 
                 }
 
@@ -229,13 +229,13 @@ namespace Keysight.Wfe.WaveformLibrary
                     {
                         if (i < StartLocationFromLeft)
                         {
-                            if (((i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)) < lData.Length) && (i < RampSegment.Length))
-                                lData[i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)] = RampSegment[i];
+                            if (((i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)) < lData.Length) && (i < CycleSamples.Length))
+                                lData[i + j * TotalSamplesInOneCycle + (TotalSamplesInOneCycle - StartLocationFromLeft)] = CycleSamples[i];
                         }
                         else
                         {
-                            if (((i + j * TotalSamplesInOneCycle - StartLocationFromLeft) < lData.Length) && (i < RampSegment.Length))
-                                lData[i + j * TotalSamplesInOneCycle - StartLocationFromLeft] = RampSegment[i];
+                            if (((i + j * TotalSamplesInOneCycle - StartLocationFromLeft) < lData.Length) && (i < CycleSamples.Length))
+                                lData[i + j * TotalSamplesInOneCycle - StartLocationFromLeft] = CycleSamples[i];
                         }
                     }
                 }

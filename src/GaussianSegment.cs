@@ -84,7 +84,7 @@ namespace Keysight.Wfe.WaveformLibrary
             {
                 amp = (float)(multi * i + phase);
                 amp -= (long)amp;
-                amp = (float)MyGaussian(amp * w);
+                amp = (float)Gaussian(amp * w);
                 if (float.IsNaN(amp))
                     amp = 0;
                 // Because of the else, a sample that sets a new maximum is not checked for a new
@@ -112,7 +112,7 @@ namespace Keysight.Wfe.WaveformLibrary
             }
         }
 
-        private float MyGaussian(double val)
+        private float Gaussian(double val)
         {
             float fGauss;
             double fwhm;

@@ -63,7 +63,7 @@ namespace Keysight.Wfe.WaveformLibrary
         {
             get { return enumWaveType.eLineSegment; }
         }
-        #region IWFEWaveformSegment Members
+        #region ISegment Members
 
         /// <summary>
         /// Clone Segment

@@ -72,7 +72,7 @@ namespace Keysight.Wfe.WaveformLibrary
             get { return enumWaveType.eLorentzSegment; }
         }
 
-        #region IWFEWaveformSegment Members
+        #region ISegment Members
 
         /// <summary>
         /// Clone Segment

@@ -153,13 +153,13 @@ namespace Keysight.Wfe.WaveformLibrary
             {
                 // The flat high part is the pulse width minus half of the combined rise and fall
                 // samples, so the edges are centred on the nominal width.
-                long dream1Width = (long)(NumberOfSamplesPerCycle * dblPulseWidth - (RiseSamples + FallSamples) / 2);
+                long HighSamples = (long)(NumberOfSamplesPerCycle * dblPulseWidth - (RiseSamples + FallSamples) / 2);
                 // This is the low remainder of the cycle after rise, high and fall. If it or the
                 // high part is negative, nothing is written and lData is left as it was.
-                long dream2End = NumberOfSamplesPerCycle - (dream1Width + FallSamples + RiseSamples);
-                if ((dream2End >= 0) && (dream1Width >= 0))
+                long LowSamples = NumberOfSamplesPerCycle - (HighSamples + FallSamples + RiseSamples);
+                if ((LowSamples >= 0) && (HighSamples >= 0))
                 {
-                    #region Preperation of pulse sample coefficient array for one cycle
+                    #region Preparation of pulse sample coefficient array for one cycle
                     // A ramp or sine rise fills the rise samples; a sine edge follows half a cosine
                     // over the same samples. Any other value leaves those table entries at 0.
                     if ((RiseSamples != 0))
@@ -183,7 +183,7 @@ namespace Keysight.Wfe.WaveformLibrary
                         }
                     }
 
-                    for (Int64 iLoop = RiseSamples; iLoop < dream1Width + RiseSamples; iLoop++)
+                    for (Int64 iLoop = RiseSamples; iLoop < HighSamples + RiseSamples; iLoop++)
                     {
                         // Any fraction below the width is forced to 1. Otherwise the fraction
                         // itself is used as the level.
@@ -204,12 +204,12 @@ namespace Keysight.Wfe.WaveformLibrary
                     {
                         if (_eFallTransitionType == enumTransitionType.eRamp || _eFallTransitionType == enumTransitionType.eSine)
                         {
-                            for (Int64 iLoop = dream1Width + RiseSamples; iLoop < NumberOfSamplesPerCycle - dream2End; iLoop++)
+                            for (Int64 iLoop = HighSamples + RiseSamples; iLoop < NumberOfSamplesPerCycle - LowSamples; iLoop++)
                             {
                                 if (_eFallTransitionType == enumTransitionType.eSine)
-                                    samples = (float)((1 + Math.Cos(Math.PI * (iLoop - (dream1Width + RiseSamples)) / FallSamples)) / 2);
+                                    samples = (float)((1 + Math.Cos(Math.PI * (iLoop - (HighSamples + RiseSamples)) / FallSamples)) / 2);
                                 else
-                                    samples = (float)((-2.0 * FallSlope * 1.0) * (iLoop - (dream1Width + RiseSamples)) + 1.0);
+                                    samples = (float)((-2.0 * FallSlope * 1.0) * (iLoop - (HighSamples + RiseSamples)) + 1.0);
                                 samples = (float)(samples * dblAmplitude + _dblOffset);
                                 samples = float.IsNaN(samples) ? 0 : samples;
                                 if (samples > base.MaxCutOff)
@@ -222,7 +222,7 @@ namespace Keysight.Wfe.WaveformLibrary
                     }
 
                     // The trailing low part is always level 0 before the offset is applied.
-                    for (Int64 iLoop = NumberOfSamplesPerCycle - dream2End; iLoop < NumberOfSamplesPerCycle; iLoop++)
+                    for (Int64 iLoop = NumberOfSamplesPerCycle - LowSamples; iLoop < NumberOfSamplesPerCycle; iLoop++)
                     {
                         samples = 0;
                         samples = (float)(samples * dblAmplitude + _dblOffset);

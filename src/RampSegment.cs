@@ -9,7 +9,7 @@ namespace Keysight.Wfe.WaveformLibrary
     public class RampSegment : BaseSegment, IRampSegment
     {
 
-        #region Private atributes
+        #region Private attributes
         /// <summary>
         /// The symmetry is stored as a fraction of 0..1, while the constructor takes a percentage
         /// and Clone multiplies by 100 again.

@@ -58,11 +58,11 @@ namespace Keysight.Wfe.WaveformLibrary
             // Degrees become a fraction of a cycle, for example 90 becomes 0.25, so the phase can
             // be added to the per-sample cycle position.
             dblPhase /= 360.0;
-            double samples;
+            double dblAmplitude;
 
             // The amplitude passes through the wave-type correction before it scales the unit
             // sine.
-            samples = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+            dblAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
 
             long i;
 
@@ -73,7 +73,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 dataPointValue = (float)(dblFrequency * i + dblPhase);
                 // Keeps only the fractional part, so every cycle repeats the same 0..1 range.
                 dataPointValue -= (long)dataPointValue;
-                dataPointValue = (float)(System.Math.Sin(dataPointValue * w) * samples + _dblOffset);
+                dataPointValue = (float)(System.Math.Sin(dataPointValue * w) * dblAmplitude + _dblOffset);
                 // A NaN result is written as 0 so it never reaches the buffer.
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 

@@ -78,9 +78,9 @@ namespace Keysight.Wfe.WaveformLibrary
                 dblPhase = 360.0 + _dblPhase;
 
             dblPhase /= 360.0;
-            double samples;
+            double dblAmplitude;
 
-            samples = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+            dblAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
 
             for (long i = 0; i < _iDataSamplesCount; i++)
             {
@@ -93,7 +93,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 dataPointValue = dataPointValue < _dblDutyCycle ? 1 : -1;
                 // The ±1 level is scaled by the corrected amplitude and shifted by the offset
                 // before the cut-off clamp.
-                dataPointValue = (float)(dataPointValue * samples + _dblOffset);
+                dataPointValue = (float)(dataPointValue * dblAmplitude + _dblOffset);
 
                 if (dataPointValue > MaxCutOff)
                     dataPointValue = (float)MaxCutOff;

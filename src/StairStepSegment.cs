@@ -73,11 +73,11 @@ namespace Keysight.Wfe.WaveformLibrary
             double dblScaledValueIncrementor = 1;
             double nextSegmentOff;
 
-            double samples;
-            samples = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+            double dblAmplitude;
+            dblAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
 
             // Height of one step. For example, an amplitude of 1 with 4 steps gives 0.25.
-            dblScaledValue = samples / _iStepCount;
+            dblScaledValue = dblAmplitude / _iStepCount;
             dblFrequency = _dblCycles / _iDataSamplesCount;
 
             if (_dblPhase < 0)

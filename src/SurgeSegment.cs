@@ -73,10 +73,10 @@ namespace Keysight.Wfe.WaveformLibrary
             long iSampleCount = (long)(dblPhase * dataSamplesCount);
 
             // One cycle is built in this buffer and then copied out per cycle.
-            float[] dblBufferSamples = new float[dataSamplesCount];
+            float[] fBufferSamples = new float[dataSamplesCount];
 
-            double samples;
-            samples = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+            double dblAmplitude;
+            dblAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
 
             // SurgeFactor is a percent of the cycle that marks where the rise ends. For example,
             // 25% of 400 gives 100.
@@ -84,7 +84,7 @@ namespace Keysight.Wfe.WaveformLibrary
             // The rise spans 0..1 over the samples before the marker.
             double actualSurgeIncrementor = 1.0 / iSurgeMarker;
             // The decay spans 0..1 over the samples from the marker to the end of the cycle.
-            double actulSurgeDecrementor = 1.0 / (dataSamplesCount - iSurgeMarker);
+            double actualSurgeDecrementor = 1.0 / (dataSamplesCount - iSurgeMarker);
 
             // upto the surge location
             for (long i = 0; i < iSurgeMarker; i++)
@@ -94,7 +94,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 // Rise shape is 1 - e^(RiseDamp·x). It starts at 0 when x = 0.
                 dataPointValue = (float)(1 - (Math.Exp(_dblRiseDampFactor * dataPointValue)));
 
-                dataPointValue = (float)(dataPointValue * samples + _dblOffset);
+                dataPointValue = (float)(dataPointValue * dblAmplitude + _dblOffset);
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 
                 if (dataPointValue > MaxCutOff)
@@ -102,17 +102,17 @@ namespace Keysight.Wfe.WaveformLibrary
                 if (dataPointValue < MinCutOff)
                     dataPointValue = (float)MinCutOff;
 
-                dblBufferSamples[i] = dataPointValue;
+                fBufferSamples[i] = dataPointValue;
             }
 
             // Draw the decay waveform
             for (long i = iSurgeMarker; i < dataSamplesCount; i++)
             {
-                dataPointValue = (float)(actulSurgeDecrementor * (i - iSurgeMarker));
+                dataPointValue = (float)(actualSurgeDecrementor * (i - iSurgeMarker));
                 dataPointValue -= (long)dataPointValue;
                 // Decay shape is e^(FallDamp·x). It starts at 1 at the marker.
                 dataPointValue = (float)Math.Exp(_dblFallDampFactor * dataPointValue);
-                dataPointValue = (float)(dataPointValue * samples + _dblOffset);
+                dataPointValue = (float)(dataPointValue * dblAmplitude + _dblOffset);
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 
                 if (dataPointValue > MaxCutOff)
@@ -120,7 +120,7 @@ namespace Keysight.Wfe.WaveformLibrary
                 if (dataPointValue < MinCutOff)
                     dataPointValue = (float)MinCutOff;
 
-                dblBufferSamples[i] = dataPointValue;
+                fBufferSamples[i] = dataPointValue;
             }
 
             //Copy to targeted cycles. Fill remaining data points from the start of the data
@@ -134,10 +134,10 @@ namespace Keysight.Wfe.WaveformLibrary
                     if (i < iSampleCount)
                     {
                         if (i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount) < lData.Length)
-                            lData[i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount)] = dblBufferSamples[i];
+                            lData[i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount)] = fBufferSamples[i];
                     }
                     else if (i + cycleCount * dataSamplesCount - iSampleCount < lData.Length)
-                        lData[i + cycleCount * dataSamplesCount - iSampleCount] = dblBufferSamples[i];
+                        lData[i + cycleCount * dataSamplesCount - iSampleCount] = fBufferSamples[i];
                 }
             }
 

@@ -116,7 +116,7 @@ namespace Keysight.Wfe.WaveformLibrary
             get { return enumWaveType.eSweepSegment; }
         }
 
-        #region IWFEWaveformSegment Members
+        #region ISegment Members
 
         /// <summary>
         /// Clone Segment

@@ -74,8 +74,8 @@ namespace Keysight.Wfe.WaveformLibrary
 
             double dblPhase = _dblPhase;
 
-            double samples;
-            samples = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+            double dblAmplitude;
+            dblAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
 
             if (_dblPhase < 0)
                 dblPhase = 360.0 + _dblPhase;
@@ -87,7 +87,7 @@ namespace Keysight.Wfe.WaveformLibrary
             // The phase converted into a rotation within one cycle, in samples.
             long iSampleCount = (long)(dblPhase * dataSamplesCount);
 
-            float[] dblBufferSamples = new float[dataSamplesCount];
+            float[] fBufferSamples = new float[dataSamplesCount];
 
             // If the four percents sum to more than 100, all four are reset to 10. This overwrites
             // the stored fields, so the reset persists after generation.
@@ -106,14 +106,14 @@ namespace Keysight.Wfe.WaveformLibrary
             long iHoldMarker = (long)((dataSamplesCount * _dblHoldSamples / 100));
             // Slope per sample of the rise, so the rise reaches 1 at its end.
             double actualRiseIncrementor = 1.0 / iRiseMarker;
-            double actulFallDecrementor = 1.0 / iFallMarker;
+            double actualFallDecrementor = 1.0 / iFallMarker;
 
             //Offset
 
             for (iPointIndex = 0; iPointIndex < iDelayMarker; iPointIndex++)
             {
                 dataPointValue = (float)_dblOffset;
-                dblBufferSamples[iPointIndex] = dataPointValue;
+                fBufferSamples[iPointIndex] = dataPointValue;
 
             }
 
@@ -121,7 +121,7 @@ namespace Keysight.Wfe.WaveformLibrary
             for (iPointIndex = iDelayMarker; iPointIndex < (iRiseMarker + iDelayMarker); iPointIndex++)
             {
                 dataPointValue = (float)(actualRiseIncrementor * 1 * (iPointIndex - iDelayMarker));
-                dataPointValue = (float)(dataPointValue * samples + _dblOffset);
+                dataPointValue = (float)(dataPointValue * dblAmplitude + _dblOffset);
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 
                 if (dataPointValue > MaxCutOff)
@@ -129,27 +129,27 @@ namespace Keysight.Wfe.WaveformLibrary
                 if (dataPointValue < MinCutOff)
                     dataPointValue = (float)MinCutOff;
 
-                dblBufferSamples[iPointIndex] = dataPointValue;
+                fBufferSamples[iPointIndex] = dataPointValue;
             }
 
             // Flat top at offset plus amplitude, clamped.
             for (iPointIndex = (iRiseMarker + iDelayMarker); iPointIndex < (iRiseMarker + iDelayMarker + iHoldMarker); iPointIndex++)
             {
-                dataPointValue = (float)(samples + _dblOffset);
+                dataPointValue = (float)(dblAmplitude + _dblOffset);
 
                 if (dataPointValue > MaxCutOff)
                     dataPointValue = (float)MaxCutOff;
                 if (dataPointValue < MinCutOff)
                     dataPointValue = (float)MinCutOff;
 
-                dblBufferSamples[iPointIndex] = dataPointValue;
+                fBufferSamples[iPointIndex] = dataPointValue;
             }
 
             // Falling edge from 1 down toward 0 before scaling.
             for (iPointIndex = (iRiseMarker + iDelayMarker + iHoldMarker); iPointIndex < (iRiseMarker + iDelayMarker + iHoldMarker + iFallMarker); iPointIndex++)
             {
-                dataPointValue = (float)(-1 * actulFallDecrementor * 1 * (iPointIndex - (iRiseMarker + iDelayMarker + iHoldMarker)) + 1);
-                dataPointValue = (float)(dataPointValue * samples + _dblOffset);
+                dataPointValue = (float)(-1 * actualFallDecrementor * 1 * (iPointIndex - (iRiseMarker + iDelayMarker + iHoldMarker)) + 1);
+                dataPointValue = (float)(dataPointValue * dblAmplitude + _dblOffset);
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 
                 if (dataPointValue > MaxCutOff)
@@ -157,14 +157,14 @@ namespace Keysight.Wfe.WaveformLibrary
                 if (dataPointValue < MinCutOff)
                     dataPointValue = (float)MinCutOff;
 
-                dblBufferSamples[iPointIndex] = dataPointValue;
+                fBufferSamples[iPointIndex] = dataPointValue;
             }
 
             // The rest of the cycle after the fall returns to the offset.
             for (iPointIndex = (iRiseMarker + iDelayMarker + iHoldMarker + iFallMarker); iPointIndex < dataSamplesCount; iPointIndex++)
             {
                 dataPointValue = (float)_dblOffset;
-                dblBufferSamples[iPointIndex] = dataPointValue;
+                fBufferSamples[iPointIndex] = dataPointValue;
             }
 
             //Copy to targeted cycles. Fill remaining data points from the start of the data
@@ -177,10 +177,10 @@ namespace Keysight.Wfe.WaveformLibrary
                     if (i < iSampleCount)
                     {
                         if (i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount) < lData.Length)
-                            lData[i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount)] = dblBufferSamples[i];
+                            lData[i + cycleCount * dataSamplesCount + (dataSamplesCount - iSampleCount)] = fBufferSamples[i];
                     }
                     else if (i + cycleCount * dataSamplesCount - iSampleCount < lData.Length)
-                        lData[i + cycleCount * dataSamplesCount - iSampleCount] = dblBufferSamples[i];
+                        lData[i + cycleCount * dataSamplesCount - iSampleCount] = fBufferSamples[i];
                 }
             }
 

@@ -53,9 +53,9 @@ namespace Keysight.Wfe.WaveformLibrary
             //Interpolate the phase in Degree to Eqn Inputs
             dblPhase = (dblPhase + 90) / 360.0;
 
-            double samples;
+            double dblAmplitude;
 
-            samples = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
+            dblAmplitude = EnumExtension.AmpCorrection(WaveType, _dblAmplitude);
 
             for (long i = 0; i < _iDataSamplesCount; i++)
             {
@@ -68,7 +68,7 @@ namespace Keysight.Wfe.WaveformLibrary
                     dataPointValue = (float)(2 - dataPointValue);
 
                 // Maps 0..1 to -1..1 before the amplitude and offset are applied.
-                dataPointValue = (float)((dataPointValue * 2 - 1) * samples + _dblOffset);
+                dataPointValue = (float)((dataPointValue * 2 - 1) * dblAmplitude + _dblOffset);
                 dataPointValue = float.IsNaN(dataPointValue) ? 0 : dataPointValue;
 
                 if (dataPointValue > MaxCutOff)

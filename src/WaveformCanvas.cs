@@ -186,24 +186,22 @@ namespace Keysight.Wfe.WaveformLibrary
             {
                 if (Bucketsize > 1)
                 {
-                    bool lessthanfirst;
+                    bool minCameFirst;
                     float max;
                     float min;
 
-                    // The callee's out parameters are declared (min, max), so here max receives
-                    // the minimum and min the maximum; together with the flag this still writes
-                    // the earlier extreme first.
-                    GetMinMaxFromBucket(ref data, index, Bucketsize, out max, out min, out lessthanfirst);
+                    // The earlier extreme of the bucket is written first.
+                    GetMinMaxFromBucket(ref data, index, Bucketsize, out min, out max, out minCameFirst);
 
-                    if (lessthanfirst == true)
+                    if (minCameFirst == true)
                     {
-                        outData[outDIndex++] = max;
                         outData[outDIndex++] = min;
+                        outData[outDIndex++] = max;
                     }
                     else
                     {
-                        outData[outDIndex++] = min;
                         outData[outDIndex++] = max;
+                        outData[outDIndex++] = min;
                     }
 
                     continue;
@@ -214,22 +212,22 @@ namespace Keysight.Wfe.WaveformLibrary
 
             if (lastbucketsize > 0)
             {
-                bool lessthanfirst;
+                bool minCameFirst;
                 float max;
                 float min;
 
                 // With a tail of 1 the callee returns that single value twice.
-                GetMinMaxFromBucket(ref data, index, lastbucketsize, out max, out min, out lessthanfirst);
+                GetMinMaxFromBucket(ref data, index, lastbucketsize, out min, out max, out minCameFirst);
 
-                if (lessthanfirst == true)
+                if (minCameFirst == true)
                 {
-                    outData[outDIndex++] = max;
                     outData[outDIndex++] = min;
+                    outData[outDIndex++] = max;
                 }
                 else
                 {
-                    outData[outDIndex++] = min;
                     outData[outDIndex++] = max;
+                    outData[outDIndex++] = min;
                 }
             }
 
@@ -354,25 +352,25 @@ namespace Keysight.Wfe.WaveformLibrary
                 // return their own array, which is copied in, and a null return adds nothing.
                 if (oSegment.WaveType != enumWaveType.eARBSegment)
                 {
-                    Int32 samplesCountReceivedB = oSegment.DataSamplesCount;
-                    if (_nActualSample + samplesCountReceivedB > CanvasSize)
+                    Int32 samplesCountReceived = oSegment.DataSamplesCount;
+                    if (_nActualSample + samplesCountReceived > CanvasSize)
                         throw new Exception("Could not add more points, Canvas size reached");
 
-                    SubArray<float> pArray = new SubArray<float>(_data, _nActualSample, samplesCountReceivedB);
+                    SubArray<float> pArray = new SubArray<float>(_data, _nActualSample, samplesCountReceived);
 
                     oSegment.GenerateData(pArray);
-                    _nActualSample += samplesCountReceivedB;
+                    _nActualSample += samplesCountReceived;
                 }
                 else
                 {
                     float[] sData = oSegment.GenerateData();
                     if (sData != null)
                     {
-                        Int32 samplesCountReceivedB = sData.Count();
-                        if (_nActualSample + samplesCountReceivedB > CanvasSize)
+                        Int32 samplesCountReceived = sData.Count();
+                        if (_nActualSample + samplesCountReceived > CanvasSize)
                             throw new Exception("Could not add more points, Canvas size reached");
-                        Array.Copy(sData, 0, _data, _nActualSample, samplesCountReceivedB);
-                        _nActualSample += samplesCountReceivedB;
+                        Array.Copy(sData, 0, _data, _nActualSample, samplesCountReceived);
+                        _nActualSample += samplesCountReceived;
                     }
                 }
             }
@@ -404,29 +402,29 @@ namespace Keysight.Wfe.WaveformLibrary
                     //moving array data coz can't insert directly
                     if (oSegment.WaveType != enumWaveType.eARBSegment)
                     {
-                        Int32 samplesCountReceivedB = oSegment.DataSamplesCount;
-                        if (_nActualSample + samplesCountReceivedB > CanvasSize)
+                        Int32 samplesCountReceived = oSegment.DataSamplesCount;
+                        if (_nActualSample + samplesCountReceived > CanvasSize)
                             throw new Exception("Could not add more points, Canvas size reached");
                         int length = _nActualSample - oSegment.StartIndex;
-                        Array.Copy(_data, oSegment.StartIndex, _data, oSegment.StartIndex + samplesCountReceivedB, length);
+                        Array.Copy(_data, oSegment.StartIndex, _data, oSegment.StartIndex + samplesCountReceived, length);
 
-                        SubArray<float> pArray = new SubArray<float>(_data, oSegment.StartIndex, samplesCountReceivedB);
+                        SubArray<float> pArray = new SubArray<float>(_data, oSegment.StartIndex, samplesCountReceived);
                         oSegment.GenerateData(pArray);
-                        _nActualSample += samplesCountReceivedB;
+                        _nActualSample += samplesCountReceived;
                     }
                     else
                     {
                         float[] sData = oSegment.GenerateData();
                         if (sData != null)
                         {
-                            Int32 samplesCountReceivedB = sData.Length;
-                            if (_nActualSample + samplesCountReceivedB > CanvasSize)
+                            Int32 samplesCountReceived = sData.Length;
+                            if (_nActualSample + samplesCountReceived > CanvasSize)
                                 throw new Exception("Could not add more points, Canvas size reached");
                             int length = _nActualSample - oSegment.StartIndex;
-                            Array.Copy(_data, oSegment.StartIndex, _data, oSegment.StartIndex + samplesCountReceivedB, length);
+                            Array.Copy(_data, oSegment.StartIndex, _data, oSegment.StartIndex + samplesCountReceived, length);
 
-                            Array.Copy(sData, 0, _data, oSegment.StartIndex, samplesCountReceivedB);
-                            _nActualSample += samplesCountReceivedB;
+                            Array.Copy(sData, 0, _data, oSegment.StartIndex, samplesCountReceived);
+                            _nActualSample += samplesCountReceived;
                         }
                     }
                 }

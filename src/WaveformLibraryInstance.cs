@@ -4,7 +4,7 @@ namespace Keysight.Wfe.WaveformLibrary
 
     public class WaveformLibraryInstance
     {
-        #region private memebers
+        #region private members
 
         /// <summary>
         /// Static, so every instance shares one path. The first instance sets it to the system
